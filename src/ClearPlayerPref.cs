@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class ClearPlayerPref : MonoBehaviour {
+
+    public void ClearAll()
+    {
+        PlayerPrefs.DeleteAll();
+    }
+
+}
