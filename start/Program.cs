@@ -104,18 +104,18 @@ public static class Program
             case "left": Key(KeyCode.LeftArrow); return;
             case "right": Key(KeyCode.RightArrow); return;
             case "key":
-                if (Enum.TryParse(arg, true, out KeyCode k) && arg.Length > 0)
+                if (arg.Length > 0 && char.IsLetter(arg[0]) && Enum.TryParse(arg, true, out KeyCode k))
                 {
                     Key(k);
                     return;
                 }
                 break;
-            case "tap": Touch(Vector2.zero); return;
+            case "tap": Touch(new Vector2(0f, 0f)); return;
             case "swipe":
-                Vector2 dir = arg == "up" ? Vector2.up : arg == "down" ? Vector2.down : arg == "left" ? Vector2.left : arg == "right" ? Vector2.right : Vector2.zero;
-                if (dir != Vector2.zero)
+                int d = Array.IndexOf(new[] { "up", "down", "left", "right" }, arg);
+                if (d >= 0)
                 {
-                    Touch(dir * 300f);
+                    Touch(new Vector2(d == 2 ? -300f : d == 3 ? 300f : 0f, d == 0 ? 300f : d == 1 ? -300f : 0f));
                     return;
                 }
                 break;

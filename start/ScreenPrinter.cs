@@ -43,7 +43,11 @@ public static class ScreenPrinter
             Text t = go.GetComponent<Text>();
             if (t != null && t.enabled)
             {
-                texts.Add("  " + go.name + ": " + (t.text ?? "").Replace("\n", " | "));
+                string line = "  " + go.name + ": " + (t.text ?? "").Replace("\n", " | ");
+                if (!texts.Contains(line))
+                {
+                    texts.Add(line);
+                }
             }
             Button b = go.GetComponent<Button>();
             if (b != null && b.enabled)
@@ -61,7 +65,7 @@ public static class ScreenPrinter
         o.WriteLine("texts:");
         texts.ForEach(o.WriteLine);
         o.WriteLine("buttons: " + string.Join(", ", buttons));
-        o.WriteLine("sounds: " + string.Join(", ", sounds));
+        o.WriteLine("sounds: " + string.Join(", ", sounds) + (AudioListener.volume == 0f ? " (muted)" : "") + (AudioListener.pause ? " (paused)" : ""));
         if (player != null && lvl != null && lvl.lines != null && lvl.map != null)
         {
             Rows(o, lvl, player.transform.position);

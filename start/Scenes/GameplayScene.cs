@@ -184,7 +184,10 @@ public static class GameplayScene
     static void Ui(LvlController lvl, PlayerController player, FinalQiwiCoin finalCoin)
     {
         Transform canvas = B.Obj("Canvas").transform;
-        Label("coinText", canvas).gameObject.AddComponent<coinTextColler>();
+        Text coinText = Label("coinText", canvas);
+        coinTextColler coins = coinText.gameObject.AddComponent<coinTextColler>();
+        coins.thisText = coinText;
+        coins.lvlcontroller = lvl;
 
         ControlButton control = Control("ControlButton", canvas, false);
         ControlButton tutorial = Control("ControlButtonTutorial", canvas, true);
@@ -222,7 +225,7 @@ public static class GameplayScene
         {
             GameObject panel = Panel("storyPanel" + i, canvas, false);
             Animator anim = panel.AddComponent<Animator>();
-            TextShower shower = B.Add<TextShower>("storyText", panel.transform);
+            TextShower shower = Label("storyText", panel.transform).gameObject.AddComponent<TextShower>();
             shower.textPartId = i * 4;
             shower.panel = panel;
             shower.anim = anim;

@@ -12,6 +12,8 @@ public static class ThirdScene
         GameObject cam = Make.Obj("MainCam", null, new Vector3(0f, 10f, -10f));
         cam.AddComponent<Camera>();
         cam.AddComponent<CaptureScreenShotV2>();
+        cam.AddComponent<CaptureScreenShot>();
+        System.IO.Directory.CreateDirectory(Application.dataPath + "/Screenshots");
 
         LavaLvlController lava = Make.Add<LavaLvlController>("LavaLvlController");
         lava.so_floor = new[] { Make.Prefab("lavaFloor", "floor") };

@@ -84,6 +84,10 @@ public class StartScreenTests
         Click("startCompanyButton");
         TestScenes.Step();
         Assert.Equal(LightShadows.None, GameObject.Find("LvlController").GetComponent<LvlController>().mainLight.shadows);
+        PlayerPrefs.SetInt("shadowsOn", 1);
+        Engine.LoadNow(1);
+        TestScenes.Step();
+        Assert.NotEqual(LightShadows.None, GameObject.Find("LvlController").GetComponent<LvlController>().mainLight.shadows);
     }
 
     [Fact]
@@ -121,7 +125,7 @@ public class StartScreenTests
         Engine.LoadNow(0);
         TestScenes.Step(2);
         Assert.True(old == null);
-        Assert.Single(Engine.Live().Where(g => g.GetComponent<MusicScript>() != null));
+        Assert.Single(Engine.Live(), g => g.GetComponent<MusicScript>() != null);
         Assert.True(Playing("MenuMusic"));
     }
 }

@@ -86,7 +86,7 @@ namespace UnityEngine
                 bool own = t.Assembly == typeof(Engine).Assembly;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly || f.IsNotSerialized || !(own || f.IsPublic || f.IsDefined(typeof(SerializeField))))
+                    if (f.IsInitOnly || (f.Attributes & FieldAttributes.NotSerialized) != 0 || !(own || f.IsPublic || f.IsDefined(typeof(SerializeField))))
                     {
                         continue;
                     }

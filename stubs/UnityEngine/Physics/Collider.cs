@@ -21,17 +21,28 @@ namespace UnityEngine
 
         internal void Place()
         {
-            Transform t = transform;
-            Quaternion q = t.rotation;
-            Vector3 s = t.lossyScale;
-            world = t.TransformPoint(center);
+            Vector3 p = center;
+            Vector3 s = size;
+            Quaternion q = Quaternion.identity;
+            body = null;
+            for (Transform t = transform; t != null; t = t.parentValue)
+            {
+                p = t.localPosition + t.localRotation * Vector3.Scale(t.localScale, p);
+                s = Vector3.Scale(t.localScale, s);
+                q = t.localRotation * q;
+                for (int i = 0; body is null && i < t.gameObjectValue.components.Count; i++)
+                {
+                    body = t.gameObjectValue.components[i] as Rigidbody;
+                }
+            }
+            world = p;
             axes[0] = q * Vector3.right;
             axes[1] = q * Vector3.up;
             axes[2] = q * Vector3.forward;
-            half[0] = Math.Abs(s.x * size.x) / 2f;
-            half[1] = Math.Abs(s.y * size.y) / 2f;
-            half[2] = Math.Abs(s.z * size.z) / 2f;
-            extent = new Vector3(Reach(new Vector3(1f, 0f, 0f)), Reach(new Vector3(0f, 1f, 0f)), Reach(new Vector3(0f, 0f, 1f)));
+            half[0] = Math.Abs(s.x) / 2f;
+            half[1] = Math.Abs(s.y) / 2f;
+            half[2] = Math.Abs(s.z) / 2f;
+            extent = new Vector3(Reach(Vector3.right), Reach(Vector3.up), Reach(Vector3.forward));
         }
 
         internal float Reach(Vector3 axis)

@@ -67,18 +67,13 @@ namespace UnityEngine
                     rb.transform.position += rb.velocity * dt;
                 }
             }
-            System.Diagnostics.Stopwatch sw = System.Diagnostics.Stopwatch.StartNew();
             foreach (List<BoxCollider> list in cells.Values)
             {
                 list.Clear();
             }
             foreach (BoxCollider box in colliders)
             {
-                sw.Stop(); System.Diagnostics.Stopwatch s2 = System.Diagnostics.Stopwatch.StartNew();
                 box.Place();
-                T3 += s2.Elapsed.TotalMilliseconds; s2.Restart();
-                box.body = Body(box);
-                T4 += s2.Elapsed.TotalMilliseconds; sw.Start();
                 for (int z = Cell(box, -1f); z <= Cell(box, 1f); z++)
                 {
                     if (!cells.TryGetValue(z, out List<BoxCollider> list))
@@ -88,7 +83,6 @@ namespace UnityEngine
                     list.Add(box);
                 }
             }
-            T1 += sw.Elapsed.TotalMilliseconds; sw.Restart();
             foreach (BoxCollider a in colliders)
             {
                 if (a.body != null)
@@ -102,7 +96,6 @@ namespace UnityEngine
                     }
                 }
             }
-            T2 += sw.Elapsed.TotalMilliseconds; sw.Restart();
             foreach (KeyValuePair<long, Contact> p in contacts)
             {
                 Contact c = p.Value;
@@ -130,25 +123,9 @@ namespace UnityEngine
             messages.Clear();
         }
 
-        public static double T1, T2, T3, T4;
         static int Cell(BoxCollider box, float side)
         {
             return (int)Math.Floor((box.world.z + side * box.extent.z) / CellSize);
-        }
-
-        static Rigidbody Body(BoxCollider box)
-        {
-            for (Transform t = box.transform; t != null; t = t.parent)
-            {
-                foreach (Component c in t.gameObject.components)
-                {
-                    if (c is Rigidbody rb && !rb.destroyed)
-                    {
-                        return rb;
-                    }
-                }
-            }
-            return null;
         }
 
         static void Touch(BoxCollider a, BoxCollider b)
