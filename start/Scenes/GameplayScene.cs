@@ -262,16 +262,67 @@ public static class GameplayScene
         menu.onClick.AddListener(load.press);
     }
 
-    // The reward claim on the final panel, at its minimum: the objects CriptoScript reaches from Start.
+    // The reward claim on the final panel: the phone field with its OK button, the code field with its confirm button,
+    // the error text and the ok and not-client panels, wired as the scene's buttons call them.
     static CriptoScript Claim(Transform parent)
     {
         CriptoScript cript = B.Add<CriptoScript>("claim", parent);
         cript.key = "local-campaign-key";
-        cript.textParent = Label("claimText", cript.transform, "Enter your phone").gameObject;
-        cript.phoneInputField = B.Add<InputFieldMover>("phoneInput", cript.transform);
-        cript.codeConfirm = B.Add<CodeConfirm>("codeConfirm", cript.transform);
-        cript.codeConfirm.confirmNotClient = Panel("notClientPanel", cript.transform, false);
-        cript.inputCode = Panel("codeInput", cript.transform, false);
+        Transform c = cript.transform;
+        Text label = Label("claimText", c, "Enter your phone");
+        cript.textParent = label.gameObject;
+
+        inputFieldMask phone = Field("phoneInput", cript, "+# ### ### ####", true);
+        InputFieldMover mover = cript.phoneInputField = phone.gameObject.AddComponent<InputFieldMover>();
+        mover.endPos = Rect("phoneTarget", c, 300f);
+        mover.textParent = label.gameObject.AddComponent<RectTransform>();
+        mover.endPosTextParent = Rect("awayTarget", c, 900f);
+        Button ok = MakeButton("okButton", phone.transform);
+        ok.onClick.AddListener(phone.SendPhoneNumberMth);
+        ok.gameObject.SetActive(false);
+        mover.okButton = ok.gameObject;
+        // Stands for the field's select trigger: typing into it slides it up and shows OK.
+        phone.inputField.onValueChanged.AddListener(s => mover.MoveMth());
+
+        inputFieldMask code = Field("codeInput", cript, "- - - -", false);
+        InputFieldCodeMover codeMover = cript.codeInputField = code.gameObject.AddComponent<InputFieldCodeMover>();
+        codeMover.endPos = Rect("codeTarget", c, 0f);
+        codeMover.endPosTextParent = mover.endPosTextParent;
+        Button confirmButton = MakeButton("confirmButton", code.transform);
+        confirmButton.onClick.AddListener(code.SendCode);
+        confirmButton.gameObject.SetActive(false);
+        codeMover.okButton = confirmButton.gameObject;
+        cript.inputCode = code.gameObject;
+        cript.inputCode.SetActive(false);
+
+        CodeConfirm confirm = cript.codeConfirm = B.Add<CodeConfirm>("codeConfirm", c);
+        confirm.inputField = codeMover;
+        confirm.errorText = Label("errorText", c);
+        confirm.errorText.gameObject.SetActive(false);
+        confirm.confirmOkPanel = Panel("okPanel", c, false);
+        Label("okText", confirm.confirmOkPanel.transform, "The reward is on its way");
+        confirm.confirmNotClient = Panel("notClientPanel", c, false);
+        confirm.notClientText = Label("notClientText", confirm.confirmNotClient.transform, "Not a client of the bank yet: sign up");
+        confirm.urlConteiner = confirm.confirmNotClient.AddComponent<URLConteiner>();
+        MakeButton("urlButton", confirm.confirmNotClient.transform).onClick.AddListener(confirm.urlConteiner.OpenURLMth);
         return cript;
+    }
+
+    // A hidden InputField typed into by name, mirrored by inputFieldMask into the shown text below it.
+    static inputFieldMask Field(string name, CriptoScript cript, string shown, bool phone)
+    {
+        GameObject go = B.Obj(name, cript.transform, new Vector3(0f, -300f, 0f));
+        go.AddComponent<RectTransform>();
+        inputFieldMask mask = go.AddComponent<inputFieldMask>();
+        mask.inputField = go.AddComponent<InputField>();
+        mask.text = Label(name.Replace("Input", "Text"), go.transform, shown);
+        mask.criptoGo = cript;
+        mask.phone = phone;
+        return mask;
+    }
+
+    static RectTransform Rect(string name, Transform parent, float y)
+    {
+        return B.Obj(name, parent, new Vector3(0f, y, 0f)).AddComponent<RectTransform>();
     }
 }
