@@ -34,6 +34,7 @@ public static class Program
         Engine.LoadNow(scene);
         new Thread(Read) { IsBackground = true }.Start();
         clock.Start();
+        Frame();
         while (!quit)
         {
             if (steps.Count > 0)
@@ -45,7 +46,14 @@ public static class Program
                 }
                 else
                 {
-                    step();
+                    try
+                    {
+                        step();
+                    }
+                    catch (Exception e)
+                    {
+                        Console.Error.WriteLine(e.GetType().Name + ": " + e.Message + Environment.NewLine + e.StackTrace);
+                    }
                 }
             }
             else if (input.TryTake(out string line))

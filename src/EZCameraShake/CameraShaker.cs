@@ -21,7 +21,7 @@ namespace EZCameraShake
 			RestRotationOffset = transform.localEulerAngles;
 		}
 
-		void Update()
+		void LateUpdate()
 		{
 			Vector3 pos = Vector3.zero, rot = Vector3.zero;
 			for (int i = shakes.Count - 1; i >= 0; i--)

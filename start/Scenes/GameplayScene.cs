@@ -69,7 +69,7 @@ public static class GameplayScene
         Rigidbody rb = go.AddComponent<Rigidbody>();
         rb.isKinematic = true;
         rb.useGravity = false;
-        P.Box(go, new Vector3(0.6f, 0.8f, 0.6f), new Vector3(0f, 0.4f, 0f), false);
+        P.Box(go, new Vector3(0.6f, 0.8f, 0.6f), new Vector3(0f, 0.4f, 0f), true);
         PlayerController pc = go.AddComponent<PlayerController>();
         go.AddComponent<PlayerCheckPointUpdate>();
         pc.playerHeight = 0f;
@@ -209,16 +209,14 @@ public static class GameplayScene
 
         GameObject pausePanel = Panel("pausePanel", canvas, true);
         MakeButton("continueButton", pausePanel.transform).onClick.AddListener(pauser.continueGameMth);
-        Button restartCurrent = MakeButton("restartCurrentButton", pausePanel.transform);
-        restartCurrent.onClick.AddListener(restartCurrent.gameObject.AddComponent<RestartCurrentLvl>().RestartCurrent);
-        MenuButton(pausePanel.transform);
+        LevelButtons(pausePanel.transform);
 
         lvl.wastedPanel = Panel("wastedPanel", canvas, false);
         lvl.wastedPanel.AddComponent<WastedAnalytics>();
         lvl.wastedPanelText = Label("wastedText", lvl.wastedPanel.transform, "WASTED");
         Button restart = MakeButton("restartButton", lvl.wastedPanel.transform);
         restart.onClick.AddListener(restart.gameObject.AddComponent<RestartButton>().restartLvl);
-        MenuButton(lvl.wastedPanel.transform);
+        LevelButtons(lvl.wastedPanel.transform);
 
         lvl.stotyTellingPanels = new GameObject[5];
         for (int i = 0; i < 5; i++)
@@ -254,8 +252,11 @@ public static class GameplayScene
         again.onClick.AddListener(nextLvl.press);
     }
 
-    static void MenuButton(Transform parent)
+    // Restart the level from its start (RestartCurrentLvl) and back to the menu (loadLvl), on the pause and wasted panels.
+    static void LevelButtons(Transform parent)
     {
+        Button restartCurrent = MakeButton("restartCurrentButton", parent);
+        restartCurrent.onClick.AddListener(restartCurrent.gameObject.AddComponent<RestartCurrentLvl>().RestartCurrent);
         Button menu = MakeButton("menuButton", parent);
         loadLvl load = menu.gameObject.AddComponent<loadLvl>();
         load.scene = 0;
