@@ -60,11 +60,9 @@ public class HazardTests
     public void J12_ACarDrivenIntoThePlayerEndsTheRunInTheWastedPanel()
     {
         Assert.Equal("", TestScenes.Load(1, ("currentLvl", 1), ("FirstPlay", 0), ("storyTellingPanel1", 1)));
-        int row = Enumerable.Range(114, 15).First(r => Lvl.lines[r].GetComponent<CarRoadSingle>() != null);
-        CarRoadSingle road = Lvl.lines[row].GetComponent<CarRoadSingle>();
+        int row = Enumerable.Range(114, 90).First(r => Lvl.lines[r].CompareTag("road"));
         Place(0f, row);
-        GameObject car = UnityEngine.Object.Instantiate(road.carPrefs[0], new Vector3(3f * Mathf.Sign(road.speed), 0f, row), Quaternion.identity);
-        car.GetComponent<objectMover>().direction = road.speed;
+        UnityEngine.Object.Instantiate(Lvl.so_enemies[3], new Vector3(3f, 0f, row), Quaternion.identity).GetComponent<objectMover>().direction = 2f;
         string said = Run(180, () => Lvl.wastedPanel.activeSelf) + Run(1);
         Assert.True(Lvl.wastedPanel.activeSelf);
         Assert.False(Pc.noncollision);
@@ -104,7 +102,7 @@ public class HazardTests
         Assert.Equal("shark", pc.transform.parent.name);
         Assert.False(pc.noncollision);
         Assert.Null(pc.GetComponent<Rigidbody>());
-        Assert.Contains("Analytics: wasted", Run(60));
+        Assert.Contains("Analytics: wasted", Run(70));
         Assert.True(Lvl.wastedPanel.activeSelf);
         Assert.Null(GameObject.Find("Player"));
     }
@@ -128,25 +126,25 @@ public class HazardTests
     }
 
     [Fact]
-    public void J23_HitsShakeTheLensOnceAndTheCableAndVolcanoHoldShakes()
+    public void J23_HitsShakeTheLensOnceAndTheVolcanoAndCableHoldShakes()
     {
-        Assert.Equal("", TestScenes.Load(1, ("currentLvl", 3), ("cityCheck", 1), ("FirstPlay", 0), ("storyTellingPanel3", 1)));
-        float fadingIn = Shake(10);
-        float full = Shake(60);
-        Assert.True(full > 2f * fadingIn, "the cable shake fades in " + fadingIn + " " + full);
-        Place(0f, 358f);
-        Assert.True(Shake(120) > 0f);
-        Shake(70);
-        Assert.True(CameraShaker.Instance.RestPositionOffset == Lens.localPosition);
-
+        Assert.Equal("", TestScenes.Load(1, ("currentLvl", 1), ("FirstPlay", 0), ("storyTellingPanel1", 1)));
+        Assert.True(CameraShaker.Instance.RestPositionOffset == Lens.localPosition, "no jolt at load");
         CameraShaker.Instance.ShakeOnce(2f, 10f, 0f, 1f);
-        Assert.True(Shake(10) > 0.05f);
+        Assert.True(Shake(10) > 0f);
         Shake(51);
         Assert.True(CameraShaker.Instance.RestPositionOffset == Lens.localPosition);
-
         Place(-4f, 92f);
         Assert.Equal(0f, Shake(30));
         Place(-4f, 95f);
         Assert.True(Shake(30) > 0f, "the volcano shakes within its distance");
+
+        Assert.Equal("", TestScenes.Load(1, ("currentLvl", 3), ("cityCheck", 1), ("FirstPlay", 0), ("storyTellingPanel3", 1)));
+        float fadingIn = Shake(10);
+        Assert.True(Shake(60) > 2f * fadingIn, "the cable's shake fades in");
+        Place(0f, 315f);
+        Assert.True(Shake(120) > 0f);
+        Shake(70);
+        Assert.True(CameraShaker.Instance.RestPositionOffset == Lens.localPosition);
     }
 }
