@@ -104,9 +104,13 @@ public static class ScreenPrinter
             {
                 c = 'c';
             }
-            else if (go.GetComponent<qiwiCoinCollect>() != null || go.GetComponent<FinalQiwiCoin>() != null)
+            else if ((go.GetComponent<qiwiCoinCollect>() != null || go.GetComponent<FinalQiwiCoin>() != null) && r.enabled)
             {
                 c = 'Q';
+            }
+            else if (go.GetComponent<MagicBox>() != null || go.GetComponent<CatZalupaScript>() != null)
+            {
+                c = go.GetComponent<MagicBox>() != null ? 'm' : 'k';
             }
             else if (go.GetComponent<coinCollect>() != null && (r == null || r.enabled))
             {
@@ -117,7 +121,7 @@ public static class ScreenPrinter
                 c = 'p';
             }
             long key = Cell(p.x) * 100000L + Cell(p.z);
-            if (c != ' ' && (!marks.TryGetValue(key, out char had) || "pocQ".IndexOf(had) < "pocQ".IndexOf(c)))
+            if (c != ' ' && (!marks.TryGetValue(key, out char had) || "pmkocQ".IndexOf(had) < "pmkocQ".IndexOf(c)))
             {
                 marks[key] = c;
             }
@@ -146,6 +150,6 @@ public static class ScreenPrinter
             }
             o.WriteLine(z.ToString().PadLeft(4) + " " + new string(row) + (checkpoints.Contains(z) ? " < checkpoint" : ""));
         }
-        o.WriteLine("legend: @ player, o coin, Q qiwi coin, c car/hazard, p plate, # blocked, ~ river, = road, . floor");
+        o.WriteLine("legend: @ player, o coin, Q qiwi coin, m magic box, k cat, c car/hazard, p plate, # blocked, ~ river, = road, . floor");
     }
 }
