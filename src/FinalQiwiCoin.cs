@@ -69,6 +69,7 @@ public class FinalQiwiCoin : MonoBehaviour
             lvlcontroller.stotyTellingPanels[4].SetActive(true);
             GetComponent<Collider>().enabled = false;
             growDown = true;
+            StartCoroutine(growDownMth());
             GetComponent<MeshRenderer>().enabled = false;
             PlayerPrefs.SetInt("final",1);
             PlayerPrefs.SetInt("currentLvlCollectedCoins3", lvlcontroller.currentLvlCollectedCoins);

@@ -73,6 +73,7 @@ public class qiwiCoinCollect : MonoBehaviour
             // repeated trigger.
             GetComponent<Collider>().enabled = false;
             growDown = true;
+            StartCoroutine(growDownMth());
             GetComponent<MeshRenderer>().enabled = false;
 
             if (zalupaSetOff)

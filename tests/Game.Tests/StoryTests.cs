@@ -89,7 +89,7 @@ public class StoryTests
         qiwiCoinCollect coin = Engine.Live().Select(g => g.GetComponent<qiwiCoinCollect>()).Single(c => c != null && Mathf.RoundToInt(c.transform.position.z) == from);
         Place(Mathf.RoundToInt(coin.transform.position.x), from);
         Until(() => Panel(next).activeSelf, 400);
-        Assert.True(PlayerPrefs.GetInt("currentLvl") == next && Lvl.currentLvl == next && !coin.GetComponent<MeshRenderer>().enabled);
+        Assert.True(PlayerPrefs.GetInt("currentLvl") == next && Lvl.currentLvl == next && coin == null);
         Until(() => !Pc.rocketEngineGo.activeSelf);
         Assert.Equal(to, Pc.transform.position.z);
     }
@@ -98,12 +98,13 @@ public class StoryTests
     public void J19_TheFinalCoinsLastPageFliesTo417TheFinalPanelsButtonWrapsToLevel0()
     {
         Assert.Equal("", Load(("currentLvl", 3), ("storyTellingPanel3", 1), ("currentLvlCollectedCoins3", 7)));
+        GameObject bird = Find<FinalQiwiCoin>().qiwiBird;
         Place(0f, 414f);
         Key(KeyCode.UpArrow);
         Assert.True(Panel(4).activeSelf && !Pc.inputEnabled && PlayerPrefs.GetInt("final") == 1);
         Page(4, 23, 26);
         Click(Panel(4), "storyContinueButton");
-        Assert.True(!Panel(4).activeSelf && Find<FinalQiwiCoin>().qiwiBird.activeSelf);
+        Assert.True(!Panel(4).activeSelf && bird.activeSelf);
         Until(() => Lvl.finalPanel.activeSelf, 1500);
         Assert.Equal(417f, Pc.transform.position.z, 1);
         Assert.All(Pc.GetComponentsInChildren<MeshRenderer>(), r => Assert.False(r.enabled));
