@@ -32,12 +32,6 @@ namespace UnityEngine
             offsets = new Dictionary<string, Vector2>(source.offsets);
         }
 
-        public Vector2 mainTextureOffset
-        {
-            get { return GetTextureOffset("_MainTex"); }
-            set { SetTextureOffset("_MainTex", value); }
-        }
-
         public Vector2 GetTextureOffset(string name)
         {
             return offsets.TryGetValue(name, out Vector2 v) ? v : Vector2.zero;

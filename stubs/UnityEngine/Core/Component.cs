@@ -40,11 +40,6 @@ namespace UnityEngine
             return gameObjectValue.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return gameObjectValue.GetComponent(type);
-        }
-
         public T[] GetComponents<T>()
         {
             return gameObjectValue.GetComponents<T>();

@@ -83,20 +83,17 @@ namespace UnityEngine
             Time.time = 0f;
             Time.unscaledTime = 0f;
             Time.frameCount = 0;
-            Input.held.Clear();
             Input.down.Clear();
             Input.up.Clear();
         }
 
         public static void PressKey(KeyCode key)
         {
-            Input.held.Add(key);
             Input.down.Add(key);
         }
 
         public static void ReleaseKey(KeyCode key)
         {
-            Input.held.Remove(key);
             Input.up.Add(key);
         }
 
@@ -493,7 +490,6 @@ namespace UnityEngine
         public static void Step(float dt)
         {
             Time.frameCount++;
-            Time.unscaledDeltaTime = dt;
             Time.unscaledTime += dt;
             Time.deltaTime = dt * Time.timeScale;
             Time.time += Time.deltaTime;

@@ -15,20 +15,8 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(name, false)
         {
-        }
-
-        public GameObject(string name, params Type[] types) : this(name, false)
-        {
-            foreach (Type t in types)
-            {
-                AddComponent(t);
-            }
         }
 
         internal GameObject(string name, bool asset)
@@ -143,18 +131,6 @@ namespace UnityEngine
                 }
             }
             return default(T);
-        }
-
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in components)
-            {
-                if (type.IsInstanceOfType(c) && !c.destroyed)
-                {
-                    return c;
-                }
-            }
-            return null;
         }
 
         public T[] GetComponents<T>()

@@ -12,16 +12,10 @@ namespace UnityEngine
 
     public static class Input
     {
-        internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
         internal static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
         internal static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
 
         public static Vector3 mousePosition { get; internal set; }
-
-        public static bool GetKey(KeyCode key)
-        {
-            return held.Contains(key);
-        }
 
         public static bool GetKeyDown(KeyCode key)
         {
@@ -43,7 +37,6 @@ namespace UnityEngine
     {
         public static float timeScale = 1f;
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
         public static int frameCount { get; internal set; }

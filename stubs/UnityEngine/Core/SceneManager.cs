@@ -23,11 +23,6 @@ namespace UnityEngine.SceneManagement
             Engine.LoadScene(sceneBuildIndex);
         }
 
-        public static void LoadScene(string sceneName)
-        {
-            Engine.LoadScene(Engine.SceneIndex(sceneName));
-        }
-
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
         {
             return Engine.LoadSceneAsync(sceneBuildIndex);

@@ -46,11 +46,6 @@ namespace UnityEngine
             get { return parentValue == null ? this : parentValue.root; }
         }
 
-        public int childCount
-        {
-            get { return children.Count; }
-        }
-
         public Transform GetChild(int index)
         {
             return children[index];
