@@ -6,18 +6,11 @@ using System.Linq;
 using EZCameraShake;
 using UnityEngine;
 using Xunit;
+using static TestScenes;
 
 public class HazardTests
 {
-    static PlayerController Pc => GameObject.Find("Player").GetComponent<PlayerController>();
-    static LvlController Lvl => GameObject.Find("LvlController").GetComponent<LvlController>();
     static Transform Lens => CameraShaker.Instance.transform;
-
-    static void Place(float x, float z)
-    {
-        PlayerController pc = Pc;
-        pc.ownTransform.position = pc.playerCurrentMapPosition = pc.playerNextMapPosition = new Vector3(x, 0f, z);
-    }
 
     // Steps frames while capturing standard output (analytics and print), returned.
     static string Run(int frames, Func<bool> until = null)

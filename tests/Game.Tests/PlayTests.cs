@@ -5,23 +5,12 @@ using EZCameraShake;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestScenes;
 
 public class PlayTests
 {
-    static PlayerController Pc => GameObject.Find("Player").GetComponent<PlayerController>();
-    static LvlController Lvl => GameObject.Find("LvlController").GetComponent<LvlController>();
     static bool Free(int x, int z) => Lvl.map[x + 4 + z * 9];
-    static void Place(float x, float z) => Pc.ownTransform.position = Pc.playerCurrentMapPosition = Pc.playerNextMapPosition = new Vector3(x, 0f, z);
     static void At(float x, float z) => Assert.True(Pc.transform.position == new Vector3(x, 0f, z), "player at " + Pc.transform.position);
-    static string Load(params (string, int)[] prefs) => TestScenes.Load(1, prefs.Concat(new[] { ("FirstPlay", 0), ("storyTellingPanel0", 1) }).ToArray());
-
-    static void Hop(KeyCode k, int frames = 20)
-    {
-        Engine.PressKey(k);
-        TestScenes.Step();
-        Engine.ReleaseKey(k);
-        TestScenes.Step(frames);
-    }
 
     static void Touch(string button, float dx)
     {
@@ -51,7 +40,7 @@ public class PlayTests
     [Fact]
     public void J8_KeysTapAndSwipeHopTheFifthFlipsAndTheCameraFollows()
     {
-        Assert.Equal("", Load());
+        Assert.Equal("", LoadPlaying());
         Place(0f, 5f);
         Touch("ControlButton", 0f);
         Touch("ControlButton", 300f);
@@ -60,17 +49,17 @@ public class PlayTests
         Assert.True(Pc.transform.localScale.y < 0.9f);
         Engine.ReleaseKey(KeyCode.UpArrow);
         TestScenes.Step(20);
-        Hop(KeyCode.UpArrow);
+        Key(KeyCode.UpArrow);
         At(1f, 8f);
         Assert.False(Pc.salto);
-        Hop(KeyCode.UpArrow, 6);
+        Key(KeyCode.UpArrow, 6);
         Assert.True(Pc.salto && Pc.rotationPointPlayer.localRotation.eulerAngles.x > 10f);
         TestScenes.Step(30);
         At(1f, 9f);
         Assert.True(Lvl.lines[28].activeSelf && GameObject.Find("leftBorder").transform.position.z == 9f);
         Assert.True(GameObject.Find("cameraFollowPoint").transform.position == new Vector3(3.2f, 5f, 4f));
         Assert.Equal(4f, GameObject.Find("Main Camera").transform.position.z, 1);
-        Hop(KeyCode.DownArrow);
+        Key(KeyCode.DownArrow);
         Assert.False(Pc.transform.position.z != 8f || Lvl.lines[28].activeSelf);
     }
 
@@ -92,13 +81,13 @@ public class PlayTests
     [Fact]
     public void J10_APlateCarriesAndDipsAndPastFiveEndsTheRun()
     {
-        Assert.Equal("", Load());
+        Assert.Equal("", LoadPlaying());
         (int x, int z) = RiverAhead(16, "water");
         Place(x, z - 1);
         LavaRiverController river = Lvl.lines[z].GetComponent<LavaRiverController>();
         Transform first = river.plits[0].transform;
         first.position = new Vector3(x - river.vel.x * Pc.flightTime, first.position.y, z);
-        Hop(KeyCode.UpArrow, 1);
+        Key(KeyCode.UpArrow, 1);
         LavaRiverPlita plate = Pc.currentPlit;
         Assert.Contains(plate, river.plits);
         float dip = 0f;
@@ -122,7 +111,7 @@ public class PlayTests
         coinCollect coin = Engine.Live().Select(g => g.GetComponent<coinCollect>()).First(c => c != null);
         coin.parentGO.transform.SetParent(Lvl.lines[6].transform);
         coin.parentGO.transform.position = new Vector3(0f, 0.1f, 6f);
-        Hop(KeyCode.UpArrow);
+        Key(KeyCode.UpArrow);
         Assert.Equal("<color=#ffe200>1/</color>100", GameObject.Find("coinText").GetComponent<Text>().text);
         Assert.True(Lvl.coins == 1 && Lvl.currentLvlCollectedCoins == 1 && coin.syst.isPlaying);
         Assert.True(GameObject.Find("CoinCollect").GetComponent<AudioSource>().isPlaying);
@@ -133,12 +122,12 @@ public class PlayTests
     [Fact]
     public void J13_CrossingACheckpointSavesItAndTheNextLoadStartsThere()
     {
-        Assert.Equal("", Load());
+        Assert.Equal("", LoadPlaying());
         Place(Enumerable.Range(-4, 9).First(i => Free(i, 49) && Free(i, 50)), 49f);
         Lvl.lines[35].SetActive(true);
         Lvl.currentLvlCollectedCoins = 4;
         CheckPointLineCollorer line = Engine.Live().Select(g => g.GetComponent<CheckPointLineCollorer>()).First(c => c != null && c.transform.position.z == 49.5f);
-        Hop(KeyCode.UpArrow);
+        Key(KeyCode.UpArrow);
         Assert.True(PlayerPrefs.GetInt("lavaCheck") == 1 && PlayerPrefs.GetInt("currentLvlCollectedCoins0") == 4);
         Assert.Equal(line.colors[3], line.c_image.color);
         Assert.True(Lvl.lines[69].activeSelf && !Lvl.lines[35].activeSelf);
@@ -150,7 +139,7 @@ public class PlayTests
     [Fact]
     public void J14_RestartAtTheCheckpointRestartTheLevelAndBackToTheMenu()
     {
-        Assert.Equal("", Load(("lavaCheck", 1), ("currentLvlCollectedCoins0", 4)));
+        Assert.Equal("", LoadPlaying(("lavaCheck", 1), ("currentLvlCollectedCoins0", 4)));
         Pc.wastedmth();
         TestScenes.Step(60);
         Click("restartButton");
@@ -168,7 +157,7 @@ public class PlayTests
     [Fact]
     public void J15_PauseStopsTimeAndSoundAndContinueResumes()
     {
-        Assert.Equal("", Load());
+        Assert.Equal("", LoadPlaying());
         Transform plate = Lvl.lines[RiverAhead(16, "water").z].GetComponent<LavaRiverController>().plits[0].transform;
         Assert.Null(GameObject.Find("pausePanel"));
         Click("pauseButton");
@@ -183,12 +172,12 @@ public class PlayTests
     [Fact]
     public void ABlockedCellRefusesTheMove()
     {
-        Assert.Equal("", Load());
+        Assert.Equal("", LoadPlaying());
         int z = Enumerable.Range(16, 80).First(r => Lvl.lines[r].CompareTag("floor") && Lvl.lines[r + 1].CompareTag("floor")
             && Enumerable.Range(-4, 9).Any(x => Free(x, r) && !Free(x, r + 1)));
         int x = Enumerable.Range(-4, 9).First(i => Free(i, z) && !Free(i, z + 1));
         Place(x, z);
-        Hop(KeyCode.UpArrow);
+        Key(KeyCode.UpArrow);
         At(x, z);
         Assert.True(Pc.playerNextMapPosition == new Vector3(x, 0f, z));
     }
@@ -198,7 +187,7 @@ public class PlayTests
     [InlineData(3, 316, "water2", "splashSound2")]
     public void ARiverMissDrownsWithSoundShakeAndTheWastedPanel(int level, int from, string tag, string sound)
     {
-        Load(("currentLvl", level));
+        LoadPlaying(("currentLvl", level));
         (int x, int z) = RiverAhead(from, tag);
         Place(x, z - 1);
         foreach (LavaRiverPlita p in Lvl.lines[z].GetComponent<LavaRiverController>().plits)
@@ -206,7 +195,7 @@ public class PlayTests
             Transform t = p.typePlatform == 1 ? p.transform.parent : p.transform;
             t.position = new Vector3(x + 10f, t.position.y, t.position.z);
         }
-        Hop(KeyCode.UpArrow);
+        Key(KeyCode.UpArrow);
         Assert.True(Pc.drowned && GameObject.Find(sound).GetComponent<AudioSource>().isPlaying);
         Assert.True(CameraShaker.Instance.transform.localPosition != CameraShaker.Instance.RestPositionOffset);
         TestScenes.Step(60);
@@ -219,7 +208,7 @@ public class PlayTests
     [InlineData(3, 359f, "cityCheck")]
     public void CheckpointsOfLaterLevelsSaveAndTheNextLoadStartsThere(int level, float z, string key)
     {
-        Load(("currentLvl", level));
+        LoadPlaying(("currentLvl", level));
         Lvl.currentLvlCollectedCoins = 3;
         Pc.ownTransform.position = new Vector3(0f, 0f, z > 0f ? z : Lvl.checkPointsFreeHallIDs[4]);
         TestScenes.Step();
@@ -236,7 +225,7 @@ public class PlayTests
     [InlineData(3, "cityCheck", 315f)]
     public void RestartCurrentClearsOnlyThatLevelsCheckpointAndCoins(int level, string key, float startZ)
     {
-        Load(("currentLvl", level), (key, 1), ("currentLvlCollectedCoins" + level, 5), ("final", 1), ("lavaCheck", 2));
+        LoadPlaying(("currentLvl", level), (key, 1), ("currentLvlCollectedCoins" + level, 5), ("final", 1), ("lavaCheck", 2));
         Click("pauseButton");
         Click("restartCurrentButton");
         Assert.Equal(0, PlayerPrefs.GetInt(key, 9) + PlayerPrefs.GetInt("currentLvlCollectedCoins" + level, 9));

@@ -6,17 +6,19 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestScenes;
 
 public class StoryTests
 {
-    static PlayerController Pc => GameObject.Find("Player").GetComponent<PlayerController>();
-    static LvlController Lvl => GameObject.Find("LvlController").GetComponent<LvlController>();
     static CameraFollow Cam => GameObject.Find("Main Camera").GetComponent<CameraFollow>();
     static GameObject Panel(int i) => Lvl.stotyTellingPanels[i];
     static TextShower Shower(int i) => Panel(i).GetComponentInChildren<TextShower>(true);
     static T Find<T>() where T : Behaviour => Engine.Live().Select(g => g.GetComponent<T>()).First(c => c != null && c.isActiveAndEnabled);
-    static void Place(float x, float z) => Pc.ownTransform.position = Pc.playerCurrentMapPosition = Pc.playerNextMapPosition = Pc.nextPosition = new Vector3(x, 0f, z);
-    static string Load(params (string, int)[] prefs) => TestScenes.Load(1, prefs.Concat(new[] { ("FirstPlay", 0), ("storyTellingPanel0", 1) }).ToArray());
+    static void Place(float x, float z)
+    {
+        TestScenes.Place(x, z);
+        Pc.nextPosition = new Vector3(x, 0f, z);
+    }
 
     static void Until(Func<bool> done, int frames = 600)
     {
@@ -25,14 +27,6 @@ public class StoryTests
             TestScenes.Step();
         }
         Assert.True(done());
-    }
-
-    static void Key(KeyCode k)
-    {
-        Engine.PressKey(k);
-        TestScenes.Step();
-        Engine.ReleaseKey(k);
-        TestScenes.Step(20);
     }
 
     static void Click(GameObject on, string name)
@@ -50,7 +44,7 @@ public class StoryTests
     [Fact]
     public void J16_PastZ112_5LevelOneBeginsWithItsPanel()
     {
-        Assert.Equal("", Load());
+        Assert.Equal("", LoadPlaying());
         Place(0f, 112f);
         Lvl.currentLvlCollectedCoins = 3;
         Key(KeyCode.UpArrow);
@@ -85,7 +79,7 @@ public class StoryTests
     [InlineData(2, 294, 315f, 3)]
     public void J18_TheQiwiCoinFliesThePlayerToTheNextLevel(int level, int from, float to, int next)
     {
-        Assert.Equal("", Load(("currentLvl", level), ("storyTellingPanel" + level, 1)));
+        Assert.Equal("", LoadPlaying(("currentLvl", level), ("storyTellingPanel" + level, 1)));
         qiwiCoinCollect coin = Engine.Live().Select(g => g.GetComponent<qiwiCoinCollect>()).Single(c => c != null && Mathf.RoundToInt(c.transform.position.z) == from);
         Place(Mathf.RoundToInt(coin.transform.position.x), from);
         Until(() => Panel(next).activeSelf, 400);
@@ -97,7 +91,7 @@ public class StoryTests
     [Fact]
     public void J19_TheFinalCoinsLastPageFliesTo417TheFinalPanelsButtonWrapsToLevel0()
     {
-        Assert.Equal("", Load(("currentLvl", 3), ("storyTellingPanel3", 1), ("currentLvlCollectedCoins3", 7)));
+        Assert.Equal("", LoadPlaying(("currentLvl", 3), ("storyTellingPanel3", 1), ("currentLvlCollectedCoins3", 7)));
         GameObject bird = Find<FinalQiwiCoin>().qiwiBird;
         Place(0f, 414f);
         Key(KeyCode.UpArrow);
@@ -117,7 +111,7 @@ public class StoryTests
     [Fact]
     public void J20_MoreThanTenPressesLoadTheNextLevel()
     {
-        Assert.Equal("", Load(("currentLvl", 1), ("storyTellingPanel1", 1)));
+        Assert.Equal("", LoadPlaying(("currentLvl", 1), ("storyTellingPanel1", 1)));
         for (int i = 0; i < 10; i++)
         {
             Click(GameObject.Find("Canvas"), "hiddenButton");
@@ -130,7 +124,7 @@ public class StoryTests
     [Fact]
     public void J21_BumpingTheBoxPlaysItTheEggGivesTenOnceAndWakesTheCat()
     {
-        Assert.Equal("", Load());
+        Assert.Equal("", LoadPlaying());
         MagicBox box = Lvl.magicBox.GetComponent<MagicBox>();
         int x = Lvl.magicBoxMapId % 9 - 4, z = Lvl.magicBoxMapId / 9, d = Enumerable.Range(0, 4).First(i =>
             Lvl.map[Lvl.magicBoxMapId + new[] { -9, -1, 1, 9 }[i]] && Lvl.lines[z + new[] { -1, 0, 0, 1 }[i]].CompareTag("floor"));
@@ -157,7 +151,7 @@ public class StoryTests
     [InlineData(3, 3)]
     public void EachLaterChapterClosesAfterItsPages(int level, int pages)
     {
-        Assert.Equal("", Load(("currentLvl", level)));
+        Assert.Equal("", LoadPlaying(("currentLvl", level)));
         for (int i = 0; i < pages; i++)
         {
             Assert.True(Panel(level).activeSelf, "page " + i);
@@ -170,7 +164,7 @@ public class StoryTests
     [Fact]
     public void NoMoreClosesThePanelAndRecordsItsKeySoItStaysClosed()
     {
-        Assert.Equal("", Load(("currentLvl", 2)));
+        Assert.Equal("", LoadPlaying(("currentLvl", 2)));
         Click(Panel(2), "storyTellingNoMoreButton");
         Assert.True(!Panel(2).activeSelf && PlayerPrefs.GetInt("storyTellingPanel2") == 1 && Pc.inputEnabled);
         Until(() => Cam.mainCam.orthographicSize == Cam.camNormalSize);
@@ -182,7 +176,7 @@ public class StoryTests
     [Fact]
     public void TheWokenCatWatchesThePathFrom115AndTheQiwiCoinCalmsIt()
     {
-        Assert.Equal("", Load(("currentLvl", 1), ("storyTellingPanel1", 1), ("magicBoxCollected", 1)));
+        Assert.Equal("", LoadPlaying(("currentLvl", 1), ("storyTellingPanel1", 1), ("magicBoxCollected", 1)));
         CatZalupaScript cat = Lvl.catZalupa;
         Key(KeyCode.UpArrow);
         Key(KeyCode.UpArrow);
@@ -199,7 +193,7 @@ public class StoryTests
     [Fact]
     public void TheCatBlowsACarAway()
     {
-        Assert.Equal("", Load(("currentLvl", 1), ("storyTellingPanel1", 1), ("magicBoxCollected", 1)));
+        Assert.Equal("", LoadPlaying(("currentLvl", 1), ("storyTellingPanel1", 1), ("magicBoxCollected", 1)));
         objectMover car = Find<objectMover>();
         Lvl.catZalupa.transform.position = car.transform.position;
         TestScenes.Step(2);

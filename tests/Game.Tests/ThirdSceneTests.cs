@@ -26,14 +26,6 @@ public class ThirdSceneTests
         return ImageResult.FromMemory(File.ReadAllBytes(path), ColorComponents.RedGreenBlueAlpha);
     }
 
-    static void Key(KeyCode key)
-    {
-        Engine.PressKey(key);
-        TestScenes.Step();
-        Engine.ReleaseKey(key);
-        TestScenes.Step();
-    }
-
     [Fact]
     public void J25ScreenshotsAreScreenSizedPngs()
     {
@@ -41,10 +33,10 @@ public class ThirdSceneTests
         File.Delete("RocketCityScreen");
         File.Delete("SomeLevel");
         Assert.Equal("", TestScenes.Load(2));
-        Key(KeyCode.S);
+        TestScenes.Key(KeyCode.S, 1);
         string v2 = Assert.Single(Directory.GetFiles(data + "/Screenshots", "screen_1920x1080_*.png"));
         TestScenes.Load(1);
-        Key(KeyCode.I);
+        TestScenes.Key(KeyCode.I, 1);
         foreach (string shot in new[] { v2, "RocketCityScreen", "SomeLevel" })
         {
             ImageResult image = Png(shot);
@@ -101,7 +93,7 @@ public class ThirdSceneTests
         float[] z = Engine.Live().Where(g => g.name == "testerCube(Clone)").Select(g => g.transform.position.z).ToArray();
         Assert.Equal(Enumerable.Range(0, 10).Select(i => (float)i), z.OrderBy(v => v));
         Assert.Equal("xyz", GameObject.Find("StringTestFormatting").GetComponent<StringTestFormatting>().str);
-        Key(KeyCode.R);
+        TestScenes.Key(KeyCode.R, 1);
         Assert.Equal(0, Engine.ActiveScene);
     }
 }
