@@ -50,7 +50,7 @@ namespace UnityEngine
             float r = 0f;
             for (int i = 0; i < 3; i++)
             {
-                r += half[i] * Math.Abs(Engine.Dot(axes[i], axis));
+                r += half[i] * Math.Abs(Vector3.Dot(axes[i], axis));
             }
             return r;
         }

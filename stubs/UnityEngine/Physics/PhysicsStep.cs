@@ -24,11 +24,6 @@ namespace UnityEngine
         static Dictionary<long, Contact> contacts = new Dictionary<long, Contact>();
         static Dictionary<long, Contact> touching = new Dictionary<long, Contact>();
 
-        internal static float Dot(Vector3 a, Vector3 b)
-        {
-            return a.x * b.x + a.y * b.y + a.z * b.z;
-        }
-
         static partial void StepPhysics()
         {
             float dt = Time.deltaTime;
@@ -161,9 +156,7 @@ namespace UnityEngine
                 }
                 for (int j = 0; j < 3; j++)
                 {
-                    Vector3 u = a.axes[i];
-                    Vector3 v = b.axes[j];
-                    if (Apart(a, b, new Vector3(u.y * v.z - u.z * v.y, u.z * v.x - u.x * v.z, u.x * v.y - u.y * v.x), d))
+                    if (Apart(a, b, Vector3.Cross(a.axes[i], b.axes[j]), d))
                     {
                         return false;
                     }
@@ -174,8 +167,8 @@ namespace UnityEngine
 
         static bool Apart(BoxCollider a, BoxCollider b, Vector3 axis, Vector3 d)
         {
-            float len = (float)Math.Sqrt(Dot(axis, axis));
-            return len > 0.0001f && Math.Abs(Dot(d, axis)) >= a.Reach(axis) + b.Reach(axis) - Slop * len;
+            float len = axis.magnitude;
+            return len > 0.0001f && Math.Abs(Vector3.Dot(d, axis)) >= a.Reach(axis) + b.Reach(axis) - Slop * len;
         }
 
         static void Tell(BoxCollider self, BoxCollider other, string message, bool trigger)

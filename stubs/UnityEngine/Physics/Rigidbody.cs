@@ -27,7 +27,7 @@ namespace UnityEngine
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius)
         {
             Vector3 d = transform.position - explosionPosition;
-            float dist = (float)Math.Sqrt(Engine.Dot(d, d));
+            float dist = d.magnitude;
             if (dist > 0f && (explosionRadius <= 0f || dist <= explosionRadius))
             {
                 float falloff = explosionRadius > 0f ? 1f - dist / explosionRadius : 1f;
