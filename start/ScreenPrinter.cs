@@ -108,9 +108,13 @@ public static class ScreenPrinter
             {
                 c = 'Q';
             }
-            else if (go.GetComponent<MagicBox>() != null || go.GetComponent<CatZalupaScript>() != null)
+            else if (go.GetComponent<MagicBox>() != null)
             {
-                c = go.GetComponent<MagicBox>() != null ? 'm' : 'k';
+                c = 'm';
+            }
+            else if (go.GetComponent<CatZalupaScript>() != null)
+            {
+                c = 'k';
             }
             else if (go.GetComponent<coinCollect>() != null && (r == null || r.enabled))
             {
