@@ -231,11 +231,14 @@ public static class GameplayScene
             shower.coin = i == 4 ? finalCoin : null;
             Button next = MakeButton("storyContinueButton", panel.transform);
             next.onClick.AddListener(shower.continueButtonMth);
-            Button skip = MakeButton("storyTellingNoMoreButton", panel.transform);
-            storyTellingNoMoreButton noMore = skip.gameObject.AddComponent<storyTellingNoMoreButton>();
-            noMore.chapter = i;
-            noMore.currentStoryTellingPanel = panel;
-            skip.onClick.AddListener(noMore.Press);
+            if (i < 4)
+            {
+                Button skip = MakeButton("storyTellingNoMoreButton", panel.transform);
+                storyTellingNoMoreButton noMore = skip.gameObject.AddComponent<storyTellingNoMoreButton>();
+                noMore.chapter = i;
+                noMore.currentStoryTellingPanel = panel;
+                skip.onClick.AddListener(noMore.Press);
+            }
             lvl.stotyTellingPanels[i] = panel;
         }
 

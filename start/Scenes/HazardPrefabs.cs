@@ -45,7 +45,7 @@ public static class HazardPrefabs
         Rigidbody rb = v.AddComponent<Rigidbody>();
         rb.isKinematic = true;
         rb.useGravity = false;
-        P.Sound(v, "engine", 2f, true);
+        P.Sound(v, "engine", 2f, true).playOnAwake = true;
         v.AddComponent<CarSoundRandomiser>();
         GameObject blast = B.Obj("carExplosion", v.transform);
         P.Particles(blast, 1f);

@@ -1,6 +1,7 @@
 // Scene 2, "testScene": the pieces that fit neither game scene, on a camera "MainCam" and a few plain objects.
 using System;
 using UnityEngine;
+using UnityEngine.UI;
 using Make = Build;
 
 public static class ThirdScene
@@ -24,6 +25,8 @@ public static class ThirdScene
         Make.Add<StringTestFormatting>("StringTestFormatting").str = "ab: xyz!!";
         Make.Add<ObjectsController>("ObjectsController");
         Make.Add<networkingTest>("networkingTest");
+        Button clear = Make.Add<Button>("clearPrefsButton");
+        clear.onClick.AddListener(clear.gameObject.AddComponent<ClearPlayerPref>().ClearAll);
 
         TextureDownloading tex = Make.Add<TextureDownloading>("TextureDownloading");
         tex.url = Environment.GetEnvironmentVariable(UrlVariable) ?? DefaultUrl();

@@ -1,4 +1,5 @@
 // Stand-in for Unity's AudioSource, AudioClip and AudioListener: hold the state the scripts set and read; play no sound.
+// A source set to play on awake plays when its object becomes active.
 namespace UnityEngine
 {
     public sealed class AudioClip : Object
@@ -16,6 +17,7 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         public float pitch = 1f;
+        public bool playOnAwake;
         [System.NonSerialized] bool playing;
         [System.NonSerialized] float startTime;
 

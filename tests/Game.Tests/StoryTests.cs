@@ -96,6 +96,7 @@ public class StoryTests
         Place(0f, 414f);
         Key(KeyCode.UpArrow);
         Assert.True(Panel(4).activeSelf && !Pc.inputEnabled && PlayerPrefs.GetInt("final") == 1);
+        Assert.DoesNotContain(Panel(4).GetComponentsInChildren<Button>(true), b => b.name == "storyTellingNoMoreButton");
         Page(4, 23, 26);
         Click(Panel(4), "storyContinueButton");
         Assert.True(!Panel(4).activeSelf && bird.activeSelf);

@@ -88,12 +88,18 @@ public class ThirdSceneTests
     [Fact]
     public void J27PiecesDoTheirJobs()
     {
-        Assert.Equal("", TestScenes.Load(2));
+        Assert.Equal("", TestScenes.Load(2, ("currentLvl", 1)));
         Assert.Equal(40, Engine.Live().Count(g => g.name == "lavaFloor(Clone)"));
         float[] z = Engine.Live().Where(g => g.name == "testerCube(Clone)").Select(g => g.transform.position.z).ToArray();
         Assert.Equal(Enumerable.Range(0, 10).Select(i => (float)i), z.OrderBy(v => v));
         Assert.Equal("xyz", GameObject.Find("StringTestFormatting").GetComponent<StringTestFormatting>().str);
+        GameObject.Find("clearPrefsButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        Assert.Empty(File.ReadAllLines(Environment.GetEnvironmentVariable("UNITY_PREFS_FILE")));
         TestScenes.Key(KeyCode.R, 1);
         Assert.Equal(0, Engine.ActiveScene);
+        TestScenes.LoadPlaying(("currentLvl", 1), ("storyTellingPanel1", 1));
+        TestScenes.Step(60);
+        AudioSource engine = Engine.Live().Where(g => g.name.StartsWith("car")).Select(g => g.GetComponent<CarSoundRandomiser>()).First(c => c != null).audio;
+        Assert.True(engine.isPlaying && engine.pitch >= 0.5f && engine.pitch <= 1.5f && engine.pitch != 1f);
     }
 }

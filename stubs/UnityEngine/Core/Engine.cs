@@ -141,6 +141,10 @@ namespace UnityEngine
                 {
                     CallAwake(mb);
                 }
+                else if (c is AudioSource s && s.playOnAwake && s.enabled)
+                {
+                    s.Play();
+                }
             }
             foreach (Transform child in go.transform.children.ToArray())
             {
