@@ -112,6 +112,10 @@ public static class ScreenPrinter
             {
                 c = 'm';
             }
+            else if (go.GetComponent<EasterEggScript>() != null && r.enabled)
+            {
+                c = 'e';
+            }
             else if (go.GetComponent<CatZalupaScript>() != null)
             {
                 c = 'k';
@@ -125,7 +129,7 @@ public static class ScreenPrinter
                 c = 'p';
             }
             long key = Cell(p.x) * 100000L + Cell(p.z);
-            if (c != ' ' && (!marks.TryGetValue(key, out char had) || "pmkocQ".IndexOf(had) < "pmkocQ".IndexOf(c)))
+            if (c != ' ' && (!marks.TryGetValue(key, out char had) || "pemkocQ".IndexOf(had) < "pemkocQ".IndexOf(c)))
             {
                 marks[key] = c;
             }
@@ -154,6 +158,6 @@ public static class ScreenPrinter
             }
             o.WriteLine(z.ToString().PadLeft(4) + " " + new string(row) + (checkpoints.Contains(z) ? " < checkpoint" : ""));
         }
-        o.WriteLine("legend: @ player, o coin, Q qiwi coin, m magic box, k cat, c car/hazard, p plate, # blocked, ~ river, = road, . floor");
+        o.WriteLine("legend: @ player, o coin, Q qiwi coin, m magic box, e its egg, k cat, c car/hazard, p plate, # blocked, ~ river, = road, . floor");
     }
 }

@@ -173,7 +173,10 @@ public static class GameplayPrefabs
     static GameObject MagicBox()
     {
         GameObject go = Mesh(B.Prefab("magicBox"));
-        go.AddComponent<Animator>();
+        AnimationClip open = new AnimationClip { name = "magicBoxAnimation" };
+        Move(open, "lid", new[] { 0f, 0.5f }, Vector3.zero, new Vector3(0f, 0.8f, 0f));
+        Move(open, "egg", new[] { 0f, 0.5f, 1.5f }, Vector3.zero, new Vector3(0f, 1.2f, 0f), new Vector3(1.5f, 0.25f, -0.5f));
+        go.AddComponent<Animator>().clips = new[] { open };
         Sound(go, "magicBox", 1.5f);
         MagicBox box = go.AddComponent<MagicBox>();
         box.animatedTransform = Mesh(B.Obj("lid", go.transform)).transform;
@@ -183,6 +186,24 @@ public static class GameplayPrefabs
         Box(egg.gameObject, new Vector3(0.5f, 0.5f, 0.5f), Vector3.zero, true);
         Sound(egg.gameObject, "egg", 1f);
         return go;
+    }
+
+    // Keys a child's local position by its offset from the box, which LvlController places turned (-90, 90, 0). The egg
+    // ends on the free column beside the box's bumped corner, one row nearer the start.
+    static void Move(AnimationClip clip, string path, float[] times, params Vector3[] offsets)
+    {
+        Keyframe[][] keys = { new Keyframe[times.Length], new Keyframe[times.Length], new Keyframe[times.Length] };
+        for (int k = 0; k < times.Length; k++)
+        {
+            Vector3 v = Quaternion.Inverse(Quaternion.Euler(-90f, 90f, 0f)) * offsets[k];
+            keys[0][k] = new Keyframe(times[k], v.x);
+            keys[1][k] = new Keyframe(times[k], v.y);
+            keys[2][k] = new Keyframe(times[k], v.z);
+        }
+        for (int axis = 0; axis < 3; axis++)
+        {
+            clip.SetCurve(path, typeof(Transform), "localPosition." + "xyz"[axis], new AnimationCurve(keys[axis]));
+        }
     }
 
     // The broken cable spans two rows and blocks a 2x2 spot; its sparks play in sync and shake the camera near it.

@@ -38,7 +38,11 @@ public static class GameplayScene
         catScript.explosionForce = 600f;
         catScript.explosionRadios = 5f;
         catScript.rotationSpeed = 10f;
-        cat.AddComponent<Animator>();
+        AnimationClip see = new AnimationClip { name = "seePlayer" };
+        see.SetCurve("", typeof(CatZalupaScript), "run", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 0f), new Keyframe(0.5f, 1f)));
+        AnimationClip idle = new AnimationClip { name = "idle" };
+        idle.SetCurve("", typeof(CatZalupaScript), "run", new AnimationCurve(new Keyframe(0f, 0f)));
+        cat.AddComponent<Animator>().clips = new[] { see, idle };
         cat.AddComponent<Rigidbody>().isKinematic = true;
         P.Box(P.Mesh(cat), new Vector3(0.6f, 0.6f, 0.6f), new Vector3(0f, 0.3f, 0f), true);
         P.QiwiCoin(cat).transform.position = new Vector3(0f, 0.3f, 207f);

@@ -1,4 +1,4 @@
-// Stand-in for Unity's textures, materials, renderers, lights, cameras, animators and particle systems: they hold the
+// Stand-in for Unity's textures, materials, renderers, lights, cameras and particle systems: they hold the
 // state the scripts set and read; nothing is drawn.
 using System.Collections.Generic;
 
@@ -99,16 +99,6 @@ namespace UnityEngine
     public partial class Camera : Behaviour
     {
         public float orthographicSize = 5f;
-    }
-
-    public class Animator : Behaviour
-    {
-        public string currentState { get; private set; }
-
-        public void Play(string stateName)
-        {
-            currentState = stateName;
-        }
     }
 
     public class ParticleSystem : Component

@@ -1,5 +1,5 @@
 // J16 to J21 in the gameplay scene as the start program builds it: the player placed through its fields and hopped by
-// keys, the panels' buttons pressed through onClick; the magic box's egg is brought to the player as its clip would.
+// keys, the panels' buttons pressed through onClick; the magic box's and the cat's clips play through the Animator.
 // Then the rules they rest on: chapters' pages, the no-more key, the woken cat.
 using System;
 using System.Linq;
@@ -123,22 +123,19 @@ public class StoryTests
     }
 
     [Fact]
-    public void J21_BumpingTheBoxPlaysItTheEggGivesTenOnceAndWakesTheCat()
+    public void J21_TheBumpedBoxBringsOutItsEggWhichGivesTenOnceAndWakesTheCat()
     {
         Assert.Equal("", LoadPlaying());
         MagicBox box = Lvl.magicBox.GetComponent<MagicBox>();
-        int x = Lvl.magicBoxMapId % 9 - 4, z = Lvl.magicBoxMapId / 9, d = Enumerable.Range(0, 4).First(i =>
-            Lvl.map[Lvl.magicBoxMapId + new[] { -9, -1, 1, 9 }[i]] && Lvl.lines[z + new[] { -1, 0, 0, 1 }[i]].CompareTag("floor"));
-        Vector3 from = new Vector3(x + new[] { 0, -1, 1, 0 }[d], 0f, z + new[] { -1, 0, 0, 1 }[d]);
-        Place(from.x, from.z);
+        int x = Lvl.magicBoxMapId % 9 - 4, z = Lvl.magicBoxMapId / 9;
+        Place(x + 1, z);
         Array.ForEach(Lvl.lines.Skip(z - 2).Take(5).ToArray(), l => l.SetActive(true));
-        Key(new[] { KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.LeftArrow, KeyCode.DownArrow }[d]);
+        Key(KeyCode.LeftArrow);
         Assert.True(box.GetComponent<Animator>().currentState == "magicBoxAnimation" && box.GetComponent<AudioSource>().isPlaying);
-        Assert.True(!Lvl.catZalupa.gameObject.activeSelf && Pc.transform.position == from);
-        EasterEggScript egg = box.GetComponentInChildren<EasterEggScript>();
-        int coins = Lvl.coins + 10;
-        egg.transform.position = Pc.transform.position;
-        TestScenes.Step();
+        Assert.True(!Lvl.catZalupa.gameObject.activeSelf && Pc.transform.position == new Vector3(x + 1, 0f, z));
+        TestScenes.Step(90);
+        int coins = Lvl.coins + 10 + Engine.Live().Count(g => g.GetComponent<coinCollect>() != null && g.transform.position.x == x + 1 && Mathf.RoundToInt(g.transform.position.z) == z - 1);
+        Key(KeyCode.DownArrow);
         Assert.True(Lvl.coins == coins && PlayerPrefs.GetInt("magicBoxCollected") == 1 && Lvl.catZalupa.gameObject.activeSelf);
         TestScenes.Step(70);
         Assert.True(box == null && Lvl.coins == coins);
@@ -175,19 +172,24 @@ public class StoryTests
     }
 
     [Fact]
-    public void TheWokenCatWatchesThePathFrom115AndTheQiwiCoinCalmsIt()
+    public void TheWokenCatRunsFrom115AlongThePathAndTheQiwiCoinStopsIt()
     {
         Assert.Equal("", LoadPlaying(("currentLvl", 1), ("storyTellingPanel1", 1), ("magicBoxCollected", 1)));
         CatZalupaScript cat = Lvl.catZalupa;
         Key(KeyCode.UpArrow);
         Key(KeyCode.UpArrow);
-        Assert.True(cat.seePlayer && cat.anim.currentState == "seePlayer");
+        Assert.True(cat.seePlayer && cat.anim.currentState == "seePlayer" && !cat.run);
+        Until(() => cat.run, 40);
         Key(KeyCode.UpArrow);
-        Assert.Equal(new Vector3(0f, 0f, 116f), cat.points.Last());
+        Until(() => cat.transform.position.x > -0.9f, 40);
+        Assert.True(cat.transform.position.z == 116f && cat.points.Last() == new Vector3(0f, 0f, 116f));
         Place(0f, 207f);
         TestScenes.Step(2);
-        Assert.True(cat.playerCatched && cat.anim.currentState == "idle" && !cat.GetComponentInChildren<BoxCollider>().enabled);
-        TestScenes.Step(610);
+        Vector3 stopped = cat.transform.position;
+        Assert.True(cat.playerCatched && !cat.run && cat.anim.currentState == "idle" && !cat.GetComponentInChildren<BoxCollider>().enabled);
+        TestScenes.Step(60);
+        Assert.Equal(stopped, cat.transform.position);
+        TestScenes.Step(550);
         Assert.True(cat == null);
     }
 

@@ -529,6 +529,7 @@ namespace UnityEngine
                     DestroyNow(p.target);
                 }
             }
+            Animator.Step();
             Call("LateUpdate");
             ResumeCoroutines(2);
             foreach (Pending p in destroys.ToArray())
