@@ -99,7 +99,7 @@ public class ThirdSceneTests
         Assert.Equal(0, Engine.ActiveScene);
         TestScenes.LoadPlaying(("currentLvl", 1), ("storyTellingPanel1", 1));
         TestScenes.Step(60);
-        AudioSource engine = Engine.Live().Where(g => g.name.StartsWith("car")).Select(g => g.GetComponent<CarSoundRandomiser>()).First(c => c != null).audio;
+        AudioSource engine = Engine.Live().Where(g => g.name.StartsWith("car")).Select(g => g.GetComponent<CarSoundRandomiser>()).First(c => c != null && c.isActiveAndEnabled).audio;
         Assert.True(engine.isPlaying && engine.pitch >= 0.5f && engine.pitch <= 1.5f && engine.pitch != 1f);
     }
 }
