@@ -98,8 +98,9 @@ public class ThirdSceneTests
         TestScenes.Key(KeyCode.R, 1);
         Assert.Equal(0, Engine.ActiveScene);
         TestScenes.LoadPlaying(("currentLvl", 1), ("storyTellingPanel1", 1));
-        TestScenes.Step(60);
-        AudioSource engine = Engine.Live().Where(g => g.name.StartsWith("car")).Select(g => g.GetComponent<CarSoundRandomiser>()).First(c => c != null && c.isActiveAndEnabled).audio;
+        GameObject car = UnityEngine.Object.Instantiate(TestScenes.Lvl.so_roads[0].GetComponent<CarRoadSingle>().carPrefs[0], new Vector3(-20f, 0f, 113f), Quaternion.identity);
+        TestScenes.Step();
+        AudioSource engine = car.GetComponent<CarSoundRandomiser>().audio;
         Assert.True(engine.isPlaying && engine.pitch >= 0.5f && engine.pitch <= 1.5f && engine.pitch != 1f);
     }
 }
