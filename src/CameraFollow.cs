@@ -87,8 +87,12 @@ public class CameraFollow : MonoBehaviour
 			pt = Mathf.SmoothDamp(pt, 3f, ref velocity5, 0.5f);
 			yield return new WaitForEndOfFrame();
 		}
-		mainCam.orthographicSize = camZoomSize;
-		pt = 3f;
+		// A zoom-out that cut the loop short keeps its own easing.
+		if (sizeDownBool)
+		{
+			mainCam.orthographicSize = camZoomSize;
+			pt = 3f;
+		}
 		print("enter");
 	}
 
@@ -98,10 +102,13 @@ public class CameraFollow : MonoBehaviour
 		while (mainCam.orthographicSize < camNormalSize - 0.01f && !sizeDownBool)
 		{
 			mainCam.orthographicSize = Mathf.SmoothDamp(mainCam.orthographicSize, camNormalSize, ref velocity2, 0.5f);
-			pt = Mathf.SmoothDamp(pt, 5f, ref velocity3, 0.5f);
+			pt = Mathf.SmoothDamp(pt, height, ref velocity3, 0.5f);
 			yield return new WaitForEndOfFrame();
 		}
-		mainCam.orthographicSize = camNormalSize;
-		pt = 5f;
+		if (!sizeDownBool)
+		{
+			mainCam.orthographicSize = camNormalSize;
+			pt = height;
+		}
 	}
 }

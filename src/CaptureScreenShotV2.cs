@@ -50,7 +50,7 @@ public class CaptureScreenShotV2 : MonoBehaviour
             RenderTexture.active = null;
             Destroy(rt);
             byte[] bytes = screenShot.EncodeToPNG();
-            string filename = ScreenShotName(resWidth, resHeight);
+            string filename = ScreenShotName(Screen.width, Screen.height);
             System.IO.File.WriteAllBytes(filename, bytes);
             captureScreenShot = false;
             screenShot.Apply();

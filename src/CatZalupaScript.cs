@@ -95,7 +95,7 @@ public class CatZalupaScript : MonoBehaviour {
         if (run && (player.noncollision || playerCatched))
         {
             time += Time.deltaTime;
-            if (time > deltaTime)
+            if (time > deltaTime && points.Count > 1)
             {
                 points.RemoveAt(0);
                 time -= deltaTime;

@@ -13,7 +13,7 @@ public class CodeConfirm : MonoBehaviour {
 
     public void SendCodeMth(string code, string sms_verification)
     {
-        print(int.Parse(code));
+        print(code);
         string url = "https://bank.example/api/marketing/game_orders/campaign/confirm";
         WWWForm form = new WWWForm();
         form.AddField("sms_verification", sms_verification);
@@ -57,7 +57,7 @@ public class CodeConfirm : MonoBehaviour {
             string dced = www.text;     
             int hz = dced.IndexOf('\"', dced.IndexOf('\"', dced.IndexOf('\"')+1)+1);
             int hz1 = dced.IndexOf('\"', hz + 1);
-            string ded = dced.Substring(hz + 1, hz1 - hz-1);
+            string ded = hz1 > hz ? dced.Substring(hz + 1, hz1 - hz-1) : www.error;
             errorText.text = ded;
         }
     }

@@ -35,6 +35,7 @@ public class InputFieldMover : MonoBehaviour
     public void MoveMth()
     {
         move = true;
+        time = 0;
         okButton.SetActive(true);
     }
 
@@ -48,8 +49,7 @@ public class InputFieldMover : MonoBehaviour
             ownRectTransfrom.position = Vector3.Lerp(ownRectTransfrom.position, endPos.position, time);
             textParent.position = Vector3.Lerp(textParent.position, endPosTextParent.position, time);
 
-            // The label is hidden only after the slide ends. MoveMth does not reset time, so its
-            // slide starts from whatever time was left.
+            // The label is hidden only after the slide ends.
             if (time > 1)
             {
                 move = false;

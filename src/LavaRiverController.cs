@@ -25,7 +25,7 @@ public class LavaRiverController : MonoBehaviour
 
   private void Awake()
   {
-    // delta is never reset later, so it only shrinks across calls.
+    // PlayerController resets delta to 100 before each nearestPlitCheck.
     delta = 100f;
     player = GameObject.Find("Player").GetComponent<PlayerController>();
     lvlController = GameObject.Find("LvlController").GetComponent<LvlController>();

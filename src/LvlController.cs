@@ -863,8 +863,8 @@ public class LvlController : MonoBehaviour
                 float pt2 = 0;
 
                 // The obstacle sits one column past the free column, on the side it came from, so
-                // the path is not blocked.
-                if (direction == 1) {
+                // the path is not blocked; near the edge, where that side has no room, on the other.
+                if (direction == 1 && freeHallID > -3 || freeHallID > 2) {
                     pt = freeHallID - 1 - 0.5f;                    
                 }
                 else {
@@ -1636,8 +1636,8 @@ public class LvlController : MonoBehaviour
             hallCreated = false;
         }
         for (int i = cityLvlStartId + 10; i < cityLvlEndId-1; i++) {
-            // Starts at 9, so a row with no marked spot is not spread.
-            int last = 9;
+            // A row with no marked spot has nothing to spread from.
+            int last = 0;
             if (lines[i].tag != "road" && lines[i].tag != "water2") {
                 for (int k = 0; k < i_Map; k++) {
                     if (map2[k + i * i_Map]) last = k;

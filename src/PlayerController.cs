@@ -46,6 +46,7 @@ public class PlayerController : MonoBehaviour
     public Transform ownTransform;
     public Vector3 currentPos;
     public float jumpDelay;
+    Coroutine jumpDelayCountDown;
     public float currentJumpDelay;
     public float jumpTimeCurrent;
     public bool jumpButtonLock;
@@ -861,7 +862,7 @@ public class PlayerController : MonoBehaviour
             else
             {
                 jumpButtonUp = true;
-                StartCoroutine(jumpDelayCoroutineCountDown(additionalVect));
+                jumpDelayCountDown = StartCoroutine(jumpDelayCoroutineCountDown(additionalVect));
                 additionVect = additionalVect;
             }
         }
@@ -1174,7 +1175,7 @@ public class PlayerController : MonoBehaviour
                                 }
                                 else
                                 {
-                                    StopCoroutine(jumpDelayCoroutine());
+                                    StopCoroutine(jumpDelayCountDown);
                                     jumpButtonUp = false;
                                     nextPositionCalculation(additionVect);
                                 }

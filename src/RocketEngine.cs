@@ -299,7 +299,7 @@ public class RocketEngine : MonoBehaviour
                 flightCurrentTime = flightTime;
                 ownTransform.position = nextposition;
             }
-            currentVel = jumpVel0 * flightCurrentTime2 + (acceleration1 + acceleration2) * (flightCurrentTime2);
+            currentVel = jumpVel0 + (acceleration1 + acceleration2) * (flightCurrentTime2);
 
             currentPos = ownTransform.position;
             // On the final lane the landing is detected a little above the ground, during the last

@@ -10,7 +10,7 @@ public class ShakeOnTrigger : MonoBehaviour
         _shakeInstance = EZCameraShake.CameraShaker.Instance.StartShake(2f, 15f, 2f);
         // Start silent at once, so the shake only fades in while the player is inside.
         _shakeInstance.StartFadeOut(0);
-        _shakeInstance.DeleteOnInactive = true;
+        _shakeInstance.DeleteOnInactive = false;
     }
 
 	void OnTriggerEnter(Collider c)

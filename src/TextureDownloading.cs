@@ -33,9 +33,8 @@ public class TextureDownloading : MonoBehaviour
             // UnityWebRequestTexture returns a Texture2D, so this cast holds for that handler.
             myTexture2D = (Texture2D)myTexture;
             byte[] bytes = myTexture2D.EncodeToPNG();
-            // No separator is added: if textureName has no leading slash, the file name is joined
-            // straight onto the folder name.
-            System.IO.File.WriteAllBytes(Application.dataPath + textureName + ".png", bytes);
+            System.IO.File.WriteAllBytes(Application.dataPath + "/" + textureName + ".png", bytes);
         }
+        www.Dispose();
     }
 }

@@ -38,9 +38,7 @@ public class inputFieldMask : MonoBehaviour
 
     public void SendPhoneNumberMth()
     {
-        // Each call adds another "+", so calling it twice sends "++" before the number.
-        currentNum = "+" + currentNum;
-        criptoGo.SendPhoneNumberMth(currentNum);
+        criptoGo.SendPhoneNumberMth("+" + currentNum);
     }
 
     public void SendCode()

@@ -30,7 +30,7 @@ public static class ThirdScene
 
         TextureDownloading tex = Make.Add<TextureDownloading>("TextureDownloading");
         tex.url = Environment.GetEnvironmentVariable(UrlVariable) ?? DefaultUrl();
-        tex.textureName = "/downloadedTexture";
+        tex.textureName = "downloadedTexture";
     }
 
     static string DefaultUrl()

@@ -133,11 +133,14 @@ public class HazardTests
         Assert.True(Shake(30) > 0f, "the volcano shakes within its distance");
 
         Assert.Equal("", TestScenes.Load(1, ("currentLvl", 3), ("cityCheck", 1), ("FirstPlay", 0), ("storyTellingPanel3", 1)));
+        Vector3 cable = Pc.transform.position;
         float fadingIn = Shake(10);
         Assert.True(Shake(60) > 2f * fadingIn, "the cable's shake fades in");
         Place(0f, 315f);
         Assert.True(Shake(120) > 0f);
         Shake(70);
         Assert.True(CameraShaker.Instance.RestPositionOffset == Lens.localPosition);
+        Place(cable.x, cable.z);
+        Assert.True(Shake(120) > 0f, "the cable shakes again when the player comes back");
     }
 }

@@ -37,6 +37,7 @@ public class LevelBuildTests
         Assert.NotEmpty(coins);
         Assert.All(coins, c => Assert.True(lvl.map[Mathf.RoundToInt(c.x) + 4 + Mathf.RoundToInt(c.z) * 9], "coin on a wall at " + c.x + "," + c.z));
         Assert.Equal(level == 0, coins.Any(c => c.z < 110f));
+        Assert.All(live.Where(g => g.name == "island(Clone)"), g => Assert.True(Mathf.Abs(g.transform.position.x) < 4f, "a river's 2x2 island off the grid at " + g.transform.position));
 
         Assert.Equal(startZ, GameObject.Find("Player").transform.position.z);
     }

@@ -56,20 +56,23 @@ public class RewardClaimTests : IDisposable
         TestScenes.Step();
     }
 
-    // Opens the final panel with 12 coins, sends the phone and returns the code the replacement "sent" by SMS.
-    string SendPhone(string phone)
+    // Opens the final panel with 12 coins, sends the phone (pressing OK `sends` times) and returns the codes the
+    // replacement "sent" by SMS.
+    string[] SendPhone(string phone, int sends = 1)
     {
         TestScenes.Load(1, ("currentLvl", 3), ("currentLvlCollectedCoins3", 12), ("storyTellingPanel3", 1));
         GameObject.Find("LvlController").GetComponent<LvlController>().finalPanelSetOn();
         TestScenes.Step();
         Named("phoneInput").GetComponent<InputField>().text = phone;
         Assert.Equal("+" + phone[0] + " " + phone.Substring(1, 3) + " " + phone.Substring(4, 3) + " " + phone.Substring(7), Shown("phoneText"));
-        Named("okButton").GetComponent<Button>().onClick.Invoke();
+        for (int i = 0; i < sends; i++)
+        {
+            Named("okButton").GetComponent<Button>().onClick.Invoke();
+        }
         Until("codeInput");
-        string sms = api.StandardOutput.ReadLine();
-        Assert.EndsWith("(12 coins)", sms);
-        Assert.Contains("SMS to +" + phone, sms);
-        return sms.Substring(sms.IndexOf("is ") + 3, 4);
+        string[] sms = Enumerable.Range(0, 2 * sends).Select(i => api.StandardOutput.ReadLine()).Where(l => l.StartsWith("SMS")).ToArray();
+        Assert.All(sms, s => Assert.Equal("SMS to +" + phone + ": your code is " + s.Substring(s.Length - 15, 4) + " (12 coins)", s));
+        return sms.Select(s => s.Substring(s.Length - 15, 4)).ToArray();
     }
 
     static void Confirm(string code, string panel)
@@ -83,14 +86,14 @@ public class RewardClaimTests : IDisposable
     [Fact]
     public void J24_ClientGetsTheReward()
     {
-        Confirm(SendPhone("79121234567"), "okPanel");
+        Confirm(SendPhone("79121234567")[0], "okPanel");
         Assert.Equal(1, PlayerPrefs.GetInt("RocketRubles"));
     }
 
     [Fact]
     public void J24_NotClientOpensSignUpThenStartScreenAndKeepsThePanel()
     {
-        Confirm(SendPhone("79990001122"), "notClientPanel");
+        Confirm(SendPhone("79990001122")[0], "notClientPanel");
         Named("urlButton").GetComponent<Button>().onClick.Invoke();
         TestScenes.Step(3);
         Assert.Equal(0, Engine.ActiveScene);
@@ -106,10 +109,21 @@ public class RewardClaimTests : IDisposable
     [Fact]
     public void J24_WrongCodeShowsTheServersError()
     {
-        string code = SendPhone("79121234567");
-        Confirm(((int.Parse(code) + 1) % 10000).ToString("D4"), "errorText");
+        string[] sent = SendPhone("79121234567", 2);
+        Confirm(Enumerable.Range(0, 10000).Select(n => n.ToString("D4")).First(c => !sent.Contains(c)), "errorText");
         Assert.Equal("Wrong code", Shown("errorText"));
         Assert.Null(Named("okPanel"));
         Assert.Equal(0, PlayerPrefs.GetInt("RocketRubles"));
+    }
+
+    [Fact]
+    public void J24_NoAnswerShowsTheRequestsError()
+    {
+        string code = SendPhone("79121234567")[0];
+        api.Kill();
+        api.WaitForExit();
+        Confirm(code, "errorText");
+        Assert.NotEqual("", Shown("errorText"));
+        Assert.Null(Named("okPanel"));
     }
 }

@@ -34,7 +34,7 @@ public class ThirdSceneTests
         File.Delete("SomeLevel");
         Assert.Equal("", TestScenes.Load(2));
         TestScenes.Key(KeyCode.S, 1);
-        string v2 = Assert.Single(Directory.GetFiles(data + "/Screenshots", "screen_1920x1080_*.png"));
+        string v2 = Assert.Single(Directory.GetFiles(data + "/Screenshots", "screen_1080x1920_*.png"));
         TestScenes.Load(1);
         TestScenes.Key(KeyCode.I, 1);
         foreach (string shot in new[] { v2, "RocketCityScreen", "SomeLevel" })
