@@ -27,10 +27,9 @@ namespace EZCameraShake
 			for (int i = shakes.Count - 1; i >= 0; i--)
 			{
 				CameraShakeInstance s = shakes[i];
-				CameraShakeState before = s.CurrentState;
 				Vector3 v = s.UpdateShake();
-				// Removed once its fade-out ends; one set silent at once waits for a fade-in
-				if (before != CameraShakeState.Inactive && s.CurrentState == CameraShakeState.Inactive && s.DeleteOnInactive)
+				// Removed once its fade-out ends
+				if (s.CurrentState == CameraShakeState.Inactive && s.DeleteOnInactive)
 				{
 					shakes.RemoveAt(i);
 					continue;

@@ -71,8 +71,9 @@ public class RewardClaimTests : IDisposable
         }
         Until("codeInput");
         string[] sms = Enumerable.Range(0, 2 * sends).Select(i => api.StandardOutput.ReadLine()).Where(l => l.StartsWith("SMS")).ToArray();
-        Assert.All(sms, s => Assert.Equal("SMS to +" + phone + ": your code is " + s.Substring(s.Length - 15, 4) + " (12 coins)", s));
-        return sms.Select(s => s.Substring(s.Length - 15, 4)).ToArray();
+        string[] codes = sms.Select(s => s.Substring(s.Length - 15, 4)).ToArray();
+        Assert.Equal(codes.Select(c => "SMS to +" + phone + ": your code is " + c + " (12 coins)"), sms);
+        return codes;
     }
 
     static void Confirm(string code, string panel)
