@@ -49,7 +49,7 @@ public class CatZalupaScript : MonoBehaviour {
         {
             Rigidbody rb = other.GetComponentInParent<Rigidbody>();
             rb.isKinematic = false;
-            rb.AddExplosionForce(explosionForce, ownTransform.position - Vector3.up * 1, explosionRadios);
+            rb.AddExplosionForce(explosionForce, ownTransform.position - Vector3.up, explosionRadios);
             rb.useGravity = true;
             other.isTrigger = false;
             other.GetComponentInParent<objectMover>().destroy=true;

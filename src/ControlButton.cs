@@ -17,8 +17,8 @@ public class ControlButton : MonoBehaviour
     public GameObject arrowsTutorial;
 	void Start ()
     {
-        pressionStartPos = Vector3.zero;
-        pressionEndPos = Vector3.zero;
+        pressionStartPos = Vector2.zero;
+        pressionEndPos = Vector2.zero;
         Player = GameObject.Find("Player").GetComponent<PlayerController>();
         referenceResolutionHeight = 1920f;
         currentResolutionHeightCoeff = Screen.height / referenceResolutionHeight;
@@ -113,11 +113,11 @@ public class ControlButton : MonoBehaviour
             }
             else if (Input.GetKeyUp(KeyCode.DownArrow))
             {
-                additionVect = Vector3.forward * -1;
+                additionVect = Vector3.back;
             }
             else if (Input.GetKeyUp(KeyCode.RightArrow))
             {
-                additionVect = Vector3.left * -1;
+                additionVect = Vector3.right;
             }
             Player.mouseUp(additionVect);
             

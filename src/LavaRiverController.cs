@@ -92,7 +92,7 @@ public class LavaRiverController : MonoBehaviour
             {
               // Prefab index 1+randPlit picks the group prefab holding randPlit plates, indexes 2
               // to 4.
-              GameObject tempPlitsGroup = Instantiate(lvlController.so_platformsPrefs[1+randPlit], instPos, Quaternion.Euler(0,0,0));
+              GameObject tempPlitsGroup = Instantiate(lvlController.so_platformsPrefs[1+randPlit], instPos, Quaternion.identity);
               tempPlitsGroup.transform.parent = transform;
               LavaRiverPlita[] tempPlitsGr = new LavaRiverPlita[randPlit];
               tempPlitsGr = tempPlitsGroup.GetComponentsInChildren<LavaRiverPlita>();

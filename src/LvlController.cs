@@ -152,8 +152,7 @@ public class LvlController : MonoBehaviour
         possibleLinesId = 0;        
         possibleLines = new int[100];
         waterLvlOn = true;
-        // 81 animation frames. waterTextureChanger wraps its index with % 81, so both numbers must
-        // change together.
+        // 81 animation frames; waterTextureChanger wraps its index at this length.
         waterTextures = new Texture[81];  
         // The coroutine waits textureChangeDelay before its first read, so the frames loaded just
         // below are in place by then.
@@ -330,7 +329,7 @@ public class LvlController : MonoBehaviour
         // at least 30.
         float a = Random.Range(Mathf.Max(Mathf.RoundToInt(Player.playerNextMapPosition.z)-4,30), Mathf.Min( Mathf.RoundToInt(Player.playerNextMapPosition.z +10f),100));        
         // Column 0..8, which is world x -4..4 after the shift below.
-        float b = Random.Range(0, 9);    
+        float b = Random.Range(0, i_Map);    
         // Rivers and the checkpoint rows 50 and 81 are not valid targets. The row is moved down to
         // the nearest earlier entry of possibleLines.
         if (lines[(int)a].tag != "floor" || a == 50 || a == 81) {
@@ -701,7 +700,7 @@ public class LvlController : MonoBehaviour
                     if (Random.Range(i, check1) >= check1 - lavaLvlCoinsCount) {
                         // Converts a grid index back to world space. For example, 372 gives column
                         // 372 % 9 = 3, so x = -1, and row 372 / 9 = 41.
-                        GameObject coin = Instantiate(coinPref, new Vector3(lavaLvlCoinSpotsArray[i] % i_Map - i_visionShifts, 0.1f, lavaLvlCoinSpotsArray[i] / i_Map), Quaternion.Euler(0, 0, 0));
+                        GameObject coin = Instantiate(coinPref, new Vector3(lavaLvlCoinSpotsArray[i] % i_Map - i_visionShifts, 0.1f, lavaLvlCoinSpotsArray[i] / i_Map), Quaternion.identity);
                         lavaLvlCoinsCount--;
                         coin.transform.parent = lines[Mathf.RoundToInt(lavaLvlCoinSpotsArray[i] / i_Map)].transform;
                     }
@@ -713,7 +712,7 @@ public class LvlController : MonoBehaviour
                 for (int i = check1+1; i < check2 ; i++) {
 
                     if (Random.Range(i, check2) >= check2 - lavaLvlCoinsCount) {
-                        GameObject coin = Instantiate(coinPref, new Vector3(lavaLvlCoinSpotsArray[i] % i_Map - i_visionShifts, 0.1f, lavaLvlCoinSpotsArray[i] / i_Map), Quaternion.Euler(0, 0, 0));
+                        GameObject coin = Instantiate(coinPref, new Vector3(lavaLvlCoinSpotsArray[i] % i_Map - i_visionShifts, 0.1f, lavaLvlCoinSpotsArray[i] / i_Map), Quaternion.identity);
                         lavaLvlCoinsCount--;
                         coin.transform.parent = lines[Mathf.RoundToInt(lavaLvlCoinSpotsArray[i] / i_Map)].transform;
                     }
@@ -724,7 +723,7 @@ public class LvlController : MonoBehaviour
             for (int i = check2+1; i < lavaLvlCoinSpotsArray.Length; i++) {
                 
                 if (Random.Range(i, lavaLvlCoinSpotsArray.Length) >= lavaLvlCoinSpotsArray.Length - lavaLvlCoinsCount) {
-                    GameObject coin = Instantiate(coinPref, new Vector3(lavaLvlCoinSpotsArray[i] % i_Map - i_visionShifts, 0.1f, lavaLvlCoinSpotsArray[i] / i_Map), Quaternion.Euler(0, 0, 0));
+                    GameObject coin = Instantiate(coinPref, new Vector3(lavaLvlCoinSpotsArray[i] % i_Map - i_visionShifts, 0.1f, lavaLvlCoinSpotsArray[i] / i_Map), Quaternion.identity);
                     lavaLvlCoinsCount--;
                     coin.transform.parent = lines[Mathf.RoundToInt(lavaLvlCoinSpotsArray[i] / i_Map)].transform;
                 }
@@ -956,7 +955,7 @@ public class LvlController : MonoBehaviour
                         // Each coin is parented to a random platform of its row, so it moves with
                         // that platform.
                         int rndPlit = Random.Range(0, riverControl.plits.Length);
-                        GameObject coin = Instantiate(coinPref, riverControl.plits[rndPlit].transform.position + Vector3.up * 0.3f, Quaternion.Euler(0, 0, 0));
+                        GameObject coin = Instantiate(coinPref, riverControl.plits[rndPlit].transform.position + Vector3.up * 0.3f, Quaternion.identity);
                         coin.transform.parent = riverControl.plits[rndPlit].transform;                        
                     }
                 }
@@ -970,7 +969,7 @@ public class LvlController : MonoBehaviour
                         lavaLvlCoinsCount--;
                         LavaRiverController riverControl = lines[lavaLvlCoinSpotsArray[i]].GetComponent<LavaRiverController>();
                         int rndPlit = Random.Range(0, riverControl.plits.Length);
-                        GameObject coin = Instantiate(coinPref, riverControl.plits[rndPlit].transform.position + Vector3.up * 0.3f, Quaternion.Euler(0, 0, 0));
+                        GameObject coin = Instantiate(coinPref, riverControl.plits[rndPlit].transform.position + Vector3.up * 0.3f, Quaternion.identity);
                         coin.transform.parent = riverControl.plits[rndPlit].transform;                        
                     }
                 }
@@ -983,7 +982,7 @@ public class LvlController : MonoBehaviour
                     lavaLvlCoinsCount--;
                     LavaRiverController riverControl = lines[lavaLvlCoinSpotsArray[i]].GetComponent<LavaRiverController>();
                     int rndPlit = Random.Range(0, riverControl.plits.Length);
-                    GameObject coin = Instantiate(coinPref, riverControl.plits[rndPlit].transform.position + Vector3.up * 0.3f, Quaternion.Euler(0, 0, 0));
+                    GameObject coin = Instantiate(coinPref, riverControl.plits[rndPlit].transform.position + Vector3.up * 0.3f, Quaternion.identity);
                     coin.transform.parent = riverControl.plits[rndPlit].transform;                    
                 }
             }
@@ -1085,7 +1084,7 @@ public class LvlController : MonoBehaviour
                         hallObject.transform.parent = lines[Mathf.RoundToInt(pt2)].transform;
                     }
                     else {
-                        GameObject hallObject = Instantiate(so_environment[17], new Vector3(pt, 0, pt2), Quaternion.Euler(0, 0, 0));                        
+                        GameObject hallObject = Instantiate(so_environment[17], new Vector3(pt, 0, pt2), Quaternion.identity);                        
                         hallObject.transform.parent = lines[Mathf.RoundToInt(pt2)].transform;
                     }
                     for (int k = 0; k < 2; k++) {
@@ -1182,7 +1181,7 @@ public class LvlController : MonoBehaviour
                 for (int i = 0; i < check1; i++) {
 
                     if (Random.Range(i, check1) >= check1 - lavaLvlCoinsCount) {
-                        GameObject coin = Instantiate(coinPref, new Vector3(lavaLvlCoinSpotsArray[i] % i_Map - i_visionShifts, 0.1f, lavaLvlCoinSpotsArray[i] / i_Map), Quaternion.Euler(0, 0, 0));
+                        GameObject coin = Instantiate(coinPref, new Vector3(lavaLvlCoinSpotsArray[i] % i_Map - i_visionShifts, 0.1f, lavaLvlCoinSpotsArray[i] / i_Map), Quaternion.identity);
                         lavaLvlCoinsCount--;
                         coin.transform.parent = lines[Mathf.RoundToInt(lavaLvlCoinSpotsArray[i] / i_Map)].transform;
                     }
@@ -1194,7 +1193,7 @@ public class LvlController : MonoBehaviour
                 for (int i = check1; i < check2; i++) {
 
                     if (Random.Range(i, check2) >= check2 - lavaLvlCoinsCount) {
-                        GameObject coin = Instantiate(coinPref, new Vector3(lavaLvlCoinSpotsArray[i] % i_Map - i_visionShifts, 0.1f, lavaLvlCoinSpotsArray[i] / i_Map), Quaternion.Euler(0, 0, 0));
+                        GameObject coin = Instantiate(coinPref, new Vector3(lavaLvlCoinSpotsArray[i] % i_Map - i_visionShifts, 0.1f, lavaLvlCoinSpotsArray[i] / i_Map), Quaternion.identity);
                         lavaLvlCoinsCount--;
                         coin.transform.parent = lines[Mathf.RoundToInt(lavaLvlCoinSpotsArray[i] / i_Map)].transform;
                     }
@@ -1205,7 +1204,7 @@ public class LvlController : MonoBehaviour
             for (int i = check2; i < lavaLvlCoinSpotsArray.Length; i++) {
 
                 if (Random.Range(i, lavaLvlCoinSpotsArray.Length) >= lavaLvlCoinSpotsArray.Length - lavaLvlCoinsCount) {
-                    GameObject coin = Instantiate(coinPref, new Vector3(lavaLvlCoinSpotsArray[i] % i_Map - i_visionShifts, 0.1f, lavaLvlCoinSpotsArray[i] / i_Map), Quaternion.Euler(0, 0, 0));
+                    GameObject coin = Instantiate(coinPref, new Vector3(lavaLvlCoinSpotsArray[i] % i_Map - i_visionShifts, 0.1f, lavaLvlCoinSpotsArray[i] / i_Map), Quaternion.identity);
                     lavaLvlCoinsCount--;
                     coin.transform.parent = lines[Mathf.RoundToInt(lavaLvlCoinSpotsArray[i] / i_Map)].transform;
                 }
@@ -1216,7 +1215,7 @@ public class LvlController : MonoBehaviour
         for(int i = -4; i < 5; i++) {
             if (i != 0) {
                 GameObject env_sandExit = Instantiate(so_environment[0], new Vector3(i, 0, 110), Quaternion.Euler(0, 90 * Random.Range(-1, 3), 0));                
-                GameObject tender3 = Instantiate(so_environment[3], new Vector3(i, 0, 110), Quaternion.Euler(0, 0, 0));
+                GameObject tender3 = Instantiate(so_environment[3], new Vector3(i, 0, 110), Quaternion.identity);
                 tender3.transform.parent = lines[110].transform;
                 env_sandExit.transform.parent = lines[110].transform;
                 if (i > -5 && i < 5) map[i + i_visionShifts + 110 * i_Map] = false;
@@ -1681,7 +1680,7 @@ public class LvlController : MonoBehaviour
             for (int i = 0; i < check1Last; i++) {
 
                 if (Random.Range(i, check1Last) >= check1Last - lavaLvlCoinsCount) {
-                    GameObject coin = Instantiate(coinPref, new Vector3(lavaLvlCoinSpotsArray[i] % i_Map - i_visionShifts, 0.1f, lavaLvlCoinSpotsArray[i] / i_Map), Quaternion.Euler(0, 0, 0));
+                    GameObject coin = Instantiate(coinPref, new Vector3(lavaLvlCoinSpotsArray[i] % i_Map - i_visionShifts, 0.1f, lavaLvlCoinSpotsArray[i] / i_Map), Quaternion.identity);
                     lavaLvlCoinsCount--;
                     coin.transform.parent = lines[Mathf.RoundToInt(lavaLvlCoinSpotsArray[i] / i_Map)].transform;
                 }
@@ -1691,7 +1690,7 @@ public class LvlController : MonoBehaviour
         for (int i = check1Last; i < lavaLvlCoinSpotsArray.Length; i++) {
 
             if (Random.Range(i, lavaLvlCoinSpotsArray.Length) >= lavaLvlCoinSpotsArray.Length - lavaLvlCoinsCount) {
-                GameObject coin = Instantiate(coinPref, new Vector3(lavaLvlCoinSpotsArray[i] % i_Map - i_visionShifts, 0.1f, lavaLvlCoinSpotsArray[i] / i_Map), Quaternion.Euler(0, 0, 0));
+                GameObject coin = Instantiate(coinPref, new Vector3(lavaLvlCoinSpotsArray[i] % i_Map - i_visionShifts, 0.1f, lavaLvlCoinSpotsArray[i] / i_Map), Quaternion.identity);
                 lavaLvlCoinsCount--;
                 coin.transform.parent = lines[Mathf.RoundToInt(lavaLvlCoinSpotsArray[i] / i_Map)].transform;
             }
@@ -1821,7 +1820,7 @@ public class LvlController : MonoBehaviour
             yield return new WaitForSeconds(textureChangeDelay);
             waterMaterial.mainTexture = waterTextures[i];
             i++;
-            i%=81;
+            i %= waterTextures.Length;
         }
     }
 

@@ -96,7 +96,7 @@ public class PlayerController : MonoBehaviour
     public RocketEngine rocketEngine;
     public GameObject rocketEngineGo;
 
-    Vector3 normalScale = new Vector3(1f, 1f, 1f);
+    Vector3 normalScale = Vector3.one;
     public int jumpTimes;
     public int lastLineId;
 
@@ -341,7 +341,7 @@ public class PlayerController : MonoBehaviour
                 Vector3 pos = ownTransform.localScale;
                 growTime += Time.deltaTime * 3f;
 
-                pos = Vector3.Lerp(pos, new Vector3(1f, 1f, 1f), growTime);
+                pos = Vector3.Lerp(pos, Vector3.one, growTime);
                 ownTransform.localScale = pos;
             }
 
@@ -1079,7 +1079,7 @@ public class PlayerController : MonoBehaviour
                     Vector3 pos = ownTransform.localScale;
                     growTime += Time.deltaTime * 3f;
 
-                    pos = Vector3.Lerp(pos, new Vector3(1f, 1f, 1f), growTime);
+                    pos = Vector3.Lerp(pos, Vector3.one, growTime);
                     ownTransform.localScale = pos;
                 }
 
