@@ -38,7 +38,7 @@ public class CameraFollow : MonoBehaviour
 		// Pulls the screen ratio halfway toward aspectWay, then scales both sizes by
 		// ratio/aspectWay; at exactly that ratio they stay 5 and 2.5.
 		float aspectWay = 2.1653333f;
-		float screenRatio = (float)Screen.height / (float)Screen.width;
+		float screenRatio = (float)Screen.height / Screen.width;
 		screenRatio += (aspectWay - screenRatio) * 0.5f;
 		camNormalSize = camNormalSize*screenRatio/aspectWay;
 		camZoomSize = camZoomSize*screenRatio/aspectWay;

@@ -3,11 +3,6 @@ using UnityEngine.UI;
 
 public class CaptureScreenShot : MonoBehaviour
 {
-    public CaptureScreenShot()
-    {
-
-    }
-
     public void CaptureSS()
     {
         // Pressing S in Update also triggers this; the name carries no extension.

@@ -59,8 +59,7 @@ public class CriptoScript : MonoBehaviour
         {
             Debug.Log("WWW Ok!");
             sms_verification = www.text;
-            int id1=0;
-            id1 = sms_verification.IndexOf(":");
+            int id1 = sms_verification.IndexOf(":");
             sms_verification = sms_verification.Substring(id1+2, sms_verification.Length - 4- id1);
             inputCode.SetActive(true);
             phoneInputField.MoveAwayMth();

@@ -94,8 +94,7 @@ public class LavaRiverController : MonoBehaviour
               // to 4.
               GameObject tempPlitsGroup = Instantiate(lvlController.so_platformsPrefs[1+randPlit], instPos, Quaternion.identity);
               tempPlitsGroup.transform.parent = transform;
-              LavaRiverPlita[] tempPlitsGr = new LavaRiverPlita[randPlit];
-              tempPlitsGr = tempPlitsGroup.GetComponentsInChildren<LavaRiverPlita>();
+              LavaRiverPlita[] tempPlitsGr = tempPlitsGroup.GetComponentsInChildren<LavaRiverPlita>();
               for(int j = 0; j < randPlit; j++)
               {
                 plits01[lengthPlits01] = tempPlitsGr[j];

@@ -38,7 +38,7 @@ public class LavaRiverPlita : MonoBehaviour
         ownLineTransform = lvlController.lines[Mathf.RoundToInt(ownTransform.position.z)].GetComponent<Transform>();
         if(typePlatform == 1)
         {
-            parentTransform = ownTransform.parent.GetComponent<Transform>();
+            parentTransform = ownTransform.parent;
         }
     }
 
@@ -54,7 +54,7 @@ public class LavaRiverPlita : MonoBehaviour
                     newPos.y = ownLineTransform.position.y;
                     platformReaction = false;
                 }
-                ownTransform.transform.position = newPos;
+                ownTransform.position = newPos;
                 platformReactionCurrentTime += Time.deltaTime;
             }
 
@@ -85,7 +85,7 @@ public class LavaRiverPlita : MonoBehaviour
                     newPos.y = ownLineTransform.position.y;
                     platformReaction = false;
                 }
-                parentTransform.transform.position = newPos;
+                parentTransform.position = newPos;
                 platformReactionCurrentTime += Time.deltaTime;
             }
 

@@ -215,7 +215,7 @@ public class LvlController : MonoBehaviour
         MainCamera = GameObject.Find("Main Camera");
         Player = GameObject.Find("Player").GetComponent<PlayerController>();
         // i_Map / 2 is integer division, so the start is at (4, height, 4).
-        PlayerStartPoint = new Vector3((float)(i_Map / 2), Player.playerHeight, (float)(i_Map / 2));
+        PlayerStartPoint = new Vector3(i_Map / 2, Player.playerHeight, i_Map / 2);
         coins = 0;
         // Grid index of the start cell: 4 + 4 * 9 = 40.
         currentPoint_map = PlayerStartPoint.x + PlayerStartPoint.z * i_Map;
@@ -428,7 +428,7 @@ public class LvlController : MonoBehaviour
             GameObject env = Instantiate(so_floor[2], new Vector3(0, 0, i), Quaternion.Euler(0, 90, 0));
             env.transform.parent = lines[0].transform;            
         }
-        GameObject env_CheckPoint = Instantiate(checkPointLine, new Vector3(0, 0, pos - 0.5f), Quaternion.identity);
+        Instantiate(checkPointLine, new Vector3(0, 0, pos - 0.5f), Quaternion.identity);
         pos += 1;
         // Ten rivers on 3-row blocks from row 51, ending at pos 81. That puts the second
         // checkpoint at 80.5, which matches checkPointsFreeHallIDs[1].
@@ -443,7 +443,7 @@ public class LvlController : MonoBehaviour
             lastLine *= -1;
             pos += 3;
         }
-        env_CheckPoint = Instantiate(checkPointLine, new Vector3(0, 0, pos - 0.5f), Quaternion.identity);
+        Instantiate(checkPointLine, new Vector3(0, 0, pos - 0.5f), Quaternion.identity);
         pos += 1;
         // Ten rivers on 2-row blocks from row 82, ending at row 102 at most.
         for (int i = 0; i < 10; i++) {
@@ -702,7 +702,7 @@ public class LvlController : MonoBehaviour
                         // 372 % 9 = 3, so x = -1, and row 372 / 9 = 41.
                         GameObject coin = Instantiate(coinPref, new Vector3(lavaLvlCoinSpotsArray[i] % i_Map - i_visionShifts, 0.1f, lavaLvlCoinSpotsArray[i] / i_Map), Quaternion.identity);
                         lavaLvlCoinsCount--;
-                        coin.transform.parent = lines[Mathf.RoundToInt(lavaLvlCoinSpotsArray[i] / i_Map)].transform;
+                        coin.transform.parent = lines[lavaLvlCoinSpotsArray[i] / i_Map].transform;
                     }
                 }
             }
@@ -714,7 +714,7 @@ public class LvlController : MonoBehaviour
                     if (Random.Range(i, check2) >= check2 - lavaLvlCoinsCount) {
                         GameObject coin = Instantiate(coinPref, new Vector3(lavaLvlCoinSpotsArray[i] % i_Map - i_visionShifts, 0.1f, lavaLvlCoinSpotsArray[i] / i_Map), Quaternion.identity);
                         lavaLvlCoinsCount--;
-                        coin.transform.parent = lines[Mathf.RoundToInt(lavaLvlCoinSpotsArray[i] / i_Map)].transform;
+                        coin.transform.parent = lines[lavaLvlCoinSpotsArray[i] / i_Map].transform;
                     }
                 }
             }
@@ -725,7 +725,7 @@ public class LvlController : MonoBehaviour
                 if (Random.Range(i, lavaLvlCoinSpotsArray.Length) >= lavaLvlCoinSpotsArray.Length - lavaLvlCoinsCount) {
                     GameObject coin = Instantiate(coinPref, new Vector3(lavaLvlCoinSpotsArray[i] % i_Map - i_visionShifts, 0.1f, lavaLvlCoinSpotsArray[i] / i_Map), Quaternion.identity);
                     lavaLvlCoinsCount--;
-                    coin.transform.parent = lines[Mathf.RoundToInt(lavaLvlCoinSpotsArray[i] / i_Map)].transform;
+                    coin.transform.parent = lines[lavaLvlCoinSpotsArray[i] / i_Map].transform;
                 }
             }
         }
@@ -771,7 +771,7 @@ public class LvlController : MonoBehaviour
         pos = firstCheckPos + 4;
         // The checkpoint sits 1.5 rows behind the first stretch of river. Its row is stored so the
         // coin split and the checkpoint lookup agree.
-        GameObject env_CheckPoint = Instantiate(checkPointLine, Vector3.forward * (pos - 2.5f), Quaternion.identity);
+        Instantiate(checkPointLine, Vector3.forward * (pos - 2.5f), Quaternion.identity);
         checkPointsFreeHallIDs[4] = pos - 2;
         // Five blocks of 4 consecutive river rows with 2-row gaps, 30 rows in all.
         for (int j = 0; j < 5; j++) {
@@ -785,7 +785,7 @@ public class LvlController : MonoBehaviour
             pos += 2;
         }
         pos++;
-        env_CheckPoint = Instantiate(checkPointLine, Vector3.forward * (pos - 2.5f), Quaternion.identity);
+        Instantiate(checkPointLine, Vector3.forward * (pos - 2.5f), Quaternion.identity);
         checkPointsFreeHallIDs[5] = pos - 2;
         for (int i = 0; i < 5; i++) {
             int rndLenght = Random.Range(0, 2);
@@ -1014,7 +1014,7 @@ public class LvlController : MonoBehaviour
             // The first and last 10 rows and both checkpoint rows are always ground.
             if (typeDec == 0 || i > sandLvlEndLvlId - 10 || i < sandLvlStartId + 10 || i == 150 || i == 180) {
                 if (i == 150 || i == 180) {
-                    GameObject env_CheckPoint = Instantiate(checkPointLine, new Vector3(0, 0, i - 0.5f), Quaternion.identity);
+                    Instantiate(checkPointLine, new Vector3(0, 0, i - 0.5f), Quaternion.identity);
                 }           
                 lines[i] = Instantiate(so_floor[0], new Vector3(0, 0, i), Quaternion.Euler(0, 90, 0));
                 GameObject tender = Instantiate(so_environment[3], new Vector3(-5f, 0, i), Quaternion.Euler(0, -90, 0));
@@ -1183,7 +1183,7 @@ public class LvlController : MonoBehaviour
                     if (Random.Range(i, check1) >= check1 - lavaLvlCoinsCount) {
                         GameObject coin = Instantiate(coinPref, new Vector3(lavaLvlCoinSpotsArray[i] % i_Map - i_visionShifts, 0.1f, lavaLvlCoinSpotsArray[i] / i_Map), Quaternion.identity);
                         lavaLvlCoinsCount--;
-                        coin.transform.parent = lines[Mathf.RoundToInt(lavaLvlCoinSpotsArray[i] / i_Map)].transform;
+                        coin.transform.parent = lines[lavaLvlCoinSpotsArray[i] / i_Map].transform;
                     }
                 }
             }
@@ -1195,7 +1195,7 @@ public class LvlController : MonoBehaviour
                     if (Random.Range(i, check2) >= check2 - lavaLvlCoinsCount) {
                         GameObject coin = Instantiate(coinPref, new Vector3(lavaLvlCoinSpotsArray[i] % i_Map - i_visionShifts, 0.1f, lavaLvlCoinSpotsArray[i] / i_Map), Quaternion.identity);
                         lavaLvlCoinsCount--;
-                        coin.transform.parent = lines[Mathf.RoundToInt(lavaLvlCoinSpotsArray[i] / i_Map)].transform;
+                        coin.transform.parent = lines[lavaLvlCoinSpotsArray[i] / i_Map].transform;
                     }
                 }
             }
@@ -1206,7 +1206,7 @@ public class LvlController : MonoBehaviour
                 if (Random.Range(i, lavaLvlCoinSpotsArray.Length) >= lavaLvlCoinSpotsArray.Length - lavaLvlCoinsCount) {
                     GameObject coin = Instantiate(coinPref, new Vector3(lavaLvlCoinSpotsArray[i] % i_Map - i_visionShifts, 0.1f, lavaLvlCoinSpotsArray[i] / i_Map), Quaternion.identity);
                     lavaLvlCoinsCount--;
-                    coin.transform.parent = lines[Mathf.RoundToInt(lavaLvlCoinSpotsArray[i] / i_Map)].transform;
+                    coin.transform.parent = lines[lavaLvlCoinSpotsArray[i] / i_Map].transform;
                 }
             }
         }
@@ -1461,7 +1461,7 @@ public class LvlController : MonoBehaviour
         if (lines[cityLvlStartId + check1 - 2] == null) {
             lines[cityLvlStartId + check1 - 2] = Instantiate(so_floor[5], new Vector3(0, 0, cityLvlStartId + check1 - 2), Quaternion.Euler(0, 90, 0)); 
         }
-        GameObject env_CheckPoint1 = Instantiate(checkPointLine, new Vector3(0, 0, 358.5f), Quaternion.identity);
+        Instantiate(checkPointLine, new Vector3(0, 0, 358.5f), Quaternion.identity);
         float shift = -0.5f + Random.Range(0, 2);
         // The cable object spans rows start + 50 and start + 51 and sits on a random half-column.
         // Its 2x2 footprint is blocked just below.
@@ -1682,7 +1682,7 @@ public class LvlController : MonoBehaviour
                 if (Random.Range(i, check1Last) >= check1Last - lavaLvlCoinsCount) {
                     GameObject coin = Instantiate(coinPref, new Vector3(lavaLvlCoinSpotsArray[i] % i_Map - i_visionShifts, 0.1f, lavaLvlCoinSpotsArray[i] / i_Map), Quaternion.identity);
                     lavaLvlCoinsCount--;
-                    coin.transform.parent = lines[Mathf.RoundToInt(lavaLvlCoinSpotsArray[i] / i_Map)].transform;
+                    coin.transform.parent = lines[lavaLvlCoinSpotsArray[i] / i_Map].transform;
                 }
             }
         }
@@ -1692,7 +1692,7 @@ public class LvlController : MonoBehaviour
             if (Random.Range(i, lavaLvlCoinSpotsArray.Length) >= lavaLvlCoinSpotsArray.Length - lavaLvlCoinsCount) {
                 GameObject coin = Instantiate(coinPref, new Vector3(lavaLvlCoinSpotsArray[i] % i_Map - i_visionShifts, 0.1f, lavaLvlCoinSpotsArray[i] / i_Map), Quaternion.identity);
                 lavaLvlCoinsCount--;
-                coin.transform.parent = lines[Mathf.RoundToInt(lavaLvlCoinSpotsArray[i] / i_Map)].transform;
+                coin.transform.parent = lines[lavaLvlCoinSpotsArray[i] / i_Map].transform;
             }
         }
 
@@ -1723,7 +1723,7 @@ public class LvlController : MonoBehaviour
 
         // Exit wall at row 425 across all nine columns.
         for (int i = -4; i < 5; i++) {
-            GameObject tender3 = Instantiate(so_environment[Random.Range(21, 23)], new Vector3(i, 0, 425), Quaternion.Euler(0, -90, 0));
+            Instantiate(so_environment[Random.Range(21, 23)], new Vector3(i, 0, 425), Quaternion.Euler(0, -90, 0));
             if (i > -5 && i < 5) 
                 map[i + i_visionShifts + 425 * i_Map] = false;
         }

@@ -82,13 +82,13 @@ public class MainLightController : MonoBehaviour {
 	public void Update(){
 		// Zone bands on player z: up to 99 is 0, 99 to 210 is 1, 210 to 309 is 2, above 309 is 3.
 		if (player != null) {
-			if (player.transform.position.z > 99) {
-				if (player.transform.position.z < 210) {
+			if (player.position.z > 99) {
+				if (player.position.z < 210) {
 					if (state != 1) {
 						ChangeTo (1, false);
 					}
 				} else {
-					if (player.transform.position.z > 309) {
+					if (player.position.z > 309) {
 						if (state != 3) {
 							ChangeTo (3, false);
 						}

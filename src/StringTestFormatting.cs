@@ -10,8 +10,7 @@ public class StringTestFormatting : MonoBehaviour
     public void Start()
     {
         print("int");
-        int startindex = 0;
-        startindex = str.IndexOf(":");
+        int startindex = str.IndexOf(":");
         // With "ab: xyz!!" the index is 2, giving Substring(4, 3) = "xyz"; with no ':' the index
         // is -1, so it starts at 1.
         str = str.Substring(startindex+2, str.Length-4- startindex);

@@ -28,7 +28,7 @@ public class TextureDownloading : MonoBehaviour
         }
         else
         {
-            myTexture = UnityEngine.Networking.DownloadHandlerTexture.GetContent(www);
+            myTexture = DownloadHandlerTexture.GetContent(www);
             print(myTexture.name);
             // UnityWebRequestTexture returns a Texture2D, so this cast holds for that handler.
             myTexture2D = (Texture2D)myTexture;

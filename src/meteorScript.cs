@@ -44,7 +44,7 @@ public class meteorScript : MonoBehaviour {
 		explode ();
 	}
 	public void explode(){
-		GameObject meteorExplosion =  Instantiate<GameObject> (explosion,transform.position,Quaternion.identity);
+		GameObject meteorExplosion =  Instantiate (explosion,transform.position,Quaternion.identity);
 		GetComponent<BoxCollider> ().enabled = false;
 		foreach (ParticleSystem ps in GetComponentsInChildren<ParticleSystem> ()) {
 			ps.Stop ();
@@ -57,7 +57,7 @@ public class meteorScript : MonoBehaviour {
 		// 0.17. Zero distance would divide by zero.
 		float dist = Vector3.Magnitude (ownTrans.position - player.position)*3;
 		explosionSound.Play ();
-		EZCameraShake.CameraShaker.Instance.ShakeOnce (Magnitude / (dist), Roughness, 0, FadeOutTime);
+		EZCameraShake.CameraShaker.Instance.ShakeOnce (Magnitude / dist, Roughness, 0, FadeOutTime);
 	}
 	// Update is called once per frame
 	public void Update () {

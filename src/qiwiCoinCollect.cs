@@ -57,7 +57,7 @@ public class qiwiCoinCollect : MonoBehaviour
 
     void disableGO()
     {
-        this.gameObject.SetActive(false);
+        gameObject.SetActive(false);
         parentGO.SetActive(false);
         // The parent is destroyed, which removes this object too, so nothing on this component
         // should run after the call.

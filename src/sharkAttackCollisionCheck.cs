@@ -21,7 +21,7 @@ public class sharkAttackCollisionCheck : MonoBehaviour
 
     public void delayFunk()
     {
-        GameObject newps = Instantiate(player.sharkAtackPs, instPos, Quaternion.identity);
+        Instantiate(player.sharkAtackPs, instPos, Quaternion.identity);
     }
     public void OnTriggerEnter(Collider other)
     {
