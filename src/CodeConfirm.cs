@@ -32,12 +32,12 @@ public class CodeConfirm : MonoBehaviour {
             Debug.Log("WWW Ok!: " + www.text);
             if (www.text.Contains("not_client"))
             {
-                string dced = www.text;
-                int ind = dced.IndexOf("url");
-                int k = dced.IndexOf('\"', ind);
-                k=dced.IndexOf('\"', k+1);
-                int l = dced.IndexOf('\"', k + 1);
-                string url = dced.Substring(k + 1,l-k-1);
+                string response = www.text;
+                int urlKey = response.IndexOf("url");
+                int urlStart = response.IndexOf('\"', urlKey);
+                urlStart=response.IndexOf('\"', urlStart+1);
+                int urlEnd = response.IndexOf('\"', urlStart + 1);
+                string url = response.Substring(urlStart + 1,urlEnd-urlStart-1);
                 print(url);
                 confirmNotClient.SetActive(true);
                 urlConteiner.URL = url;
@@ -54,11 +54,11 @@ public class CodeConfirm : MonoBehaviour {
             Debug.Log("WWW Error: " + www.error + www.text);
             inputField.MoveAwayMth();
             errorText.gameObject.SetActive(true);
-            string dced = www.text;     
-            int hz = dced.IndexOf('\"', dced.IndexOf('\"', dced.IndexOf('\"')+1)+1);
-            int hz1 = dced.IndexOf('\"', hz + 1);
-            string ded = hz1 > hz ? dced.Substring(hz + 1, hz1 - hz-1) : www.error;
-            errorText.text = ded;
+            string response = www.text;     
+            int messageStart = response.IndexOf('\"', response.IndexOf('\"', response.IndexOf('\"')+1)+1);
+            int messageEnd = response.IndexOf('\"', messageStart + 1);
+            string message = messageEnd > messageStart ? response.Substring(messageStart + 1, messageEnd - messageStart-1) : www.error;
+            errorText.text = message;
         }
     }
 }

@@ -59,8 +59,8 @@ public class CriptoScript : MonoBehaviour
         {
             Debug.Log("WWW Ok!");
             sms_verification = www.text;
-            int id1 = sms_verification.IndexOf(":");
-            sms_verification = sms_verification.Substring(id1+2, sms_verification.Length - 4- id1);
+            int colonIndex = sms_verification.IndexOf(":");
+            sms_verification = sms_verification.Substring(colonIndex+2, sms_verification.Length - 4- colonIndex);
             inputCode.SetActive(true);
             phoneInputField.MoveAwayMth();
         }

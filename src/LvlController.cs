@@ -474,27 +474,27 @@ public class LvlController : MonoBehaviour
             }
             lines[i].transform.parent = lavaLvl.transform;
         }       
-        GameObject tender = Instantiate(so_environment[Random.Range(6, 8)], new Vector3(5.5f, 0, pos - 1 + 0.5f), Quaternion.Euler(0, 90 * Random.Range(-1, 3), 0));
-        tender.transform.parent = lines[pos - 1].transform;
-        GameObject tender2 = Instantiate(so_environment[Random.Range(6, 8)], new Vector3(-5.5f, 0, pos - 1 + 0.5f), Quaternion.Euler(0, 90 * Random.Range(-1, 3), 0));
-        tender2.transform.parent = lines[pos - 1].transform;
+        GameObject rightEnd = Instantiate(so_environment[Random.Range(6, 8)], new Vector3(5.5f, 0, pos - 1 + 0.5f), Quaternion.Euler(0, 90 * Random.Range(-1, 3), 0));
+        rightEnd.transform.parent = lines[pos - 1].transform;
+        GameObject leftEnd = Instantiate(so_environment[Random.Range(6, 8)], new Vector3(-5.5f, 0, pos - 1 + 0.5f), Quaternion.Euler(0, 90 * Random.Range(-1, 3), 0));
+        leftEnd.transform.parent = lines[pos - 1].transform;
         // Side decorations at x = ±5.5 on ground rows. Two ground rows in a row share one wide
         // piece and the next row is skipped. A ground row just before a river gets two narrow
         // pieces at ±5.
         for (int i = 1; i < pos - 1; i++) {
             if (lines[i].tag != "water") {
                 if (lines[i + 1].tag != "water") {
-                    GameObject tender3 = Instantiate(so_environment[Random.Range(6, 8)], new Vector3(5.5f, 0, i + 0.5f), Quaternion.Euler(0, 90 * Random.Range(-1, 3), 0));
-                    tender3.transform.parent = lines[i].transform;
-                    GameObject tender4 = Instantiate(so_environment[Random.Range(6, 8)], new Vector3(-5.5f, 0, i + 0.5f), Quaternion.Euler(0, 90 * Random.Range(-1, 3), 0));
-                    tender4.transform.parent = lines[i].transform;
+                    GameObject rightSide = Instantiate(so_environment[Random.Range(6, 8)], new Vector3(5.5f, 0, i + 0.5f), Quaternion.Euler(0, 90 * Random.Range(-1, 3), 0));
+                    rightSide.transform.parent = lines[i].transform;
+                    GameObject leftSide = Instantiate(so_environment[Random.Range(6, 8)], new Vector3(-5.5f, 0, i + 0.5f), Quaternion.Euler(0, 90 * Random.Range(-1, 3), 0));
+                    leftSide.transform.parent = lines[i].transform;
                     i++;
                 }
                 else {
-                    GameObject tender5 = Instantiate(so_environment[Random.Range(4, 6)], new Vector3(5f, 0 , i), Quaternion.Euler(0, 90 * Random.Range(-1, 3), 0));
-                    GameObject tender6 = Instantiate(so_environment[Random.Range(4, 6)], new Vector3(-5f, 0, i), Quaternion.Euler(0, 90 * Random.Range(-1, 3), 0));
-                    tender5.transform.parent = lines[i].transform;
-                    tender6.transform.parent = lines[i].transform;
+                    GameObject rightEdge = Instantiate(so_environment[Random.Range(4, 6)], new Vector3(5f, 0 , i), Quaternion.Euler(0, 90 * Random.Range(-1, 3), 0));
+                    GameObject leftEdge = Instantiate(so_environment[Random.Range(4, 6)], new Vector3(-5f, 0, i), Quaternion.Euler(0, 90 * Random.Range(-1, 3), 0));
+                    rightEdge.transform.parent = lines[i].transform;
+                    leftEdge.transform.parent = lines[i].transform;
                 }
             }
         }
@@ -610,8 +610,8 @@ public class LvlController : MonoBehaviour
                         for (int m = 0; m < 2; m++) {
                             if (Random.Range(0,3) < 1) {
                                 float shift = Random.Range(0.3f, 0.45f);
-                                GameObject cubcub = Instantiate(cubesPrefab[Random.Range(0, 3)], new Vector3(k - i_visionShifts + (-shift + shift*2*l), 0, j + (-shift + shift*2*m)), Quaternion.Euler(0, 90 * Random.Range(-1, 4), 0));
-                                cubcub.transform.parent = lines[j].transform;
+                                GameObject cube = Instantiate(cubesPrefab[Random.Range(0, 3)], new Vector3(k - i_visionShifts + (-shift + shift*2*l), 0, j + (-shift + shift*2*m)), Quaternion.Euler(0, 90 * Random.Range(-1, 4), 0));
+                                cube.transform.parent = lines[j].transform;
                             }
                         }
                     }
@@ -621,8 +621,8 @@ public class LvlController : MonoBehaviour
                     if (Random.Range(0, i_Map - 1 - k) < toWall && j < 105) {
                         toWall--;
                         if (map[k + j * i_Map] && k - i_visionShifts != freeHallID) {                            
-                            GameObject kusok = Instantiate(so_environment[Random.Range(4,6)], new Vector3(k - i_visionShifts, 0, j), Quaternion.Euler(0, 90 * Random.Range(-1, 3), 0));
-                            kusok.transform.parent = lines[j].transform;                            
+                            GameObject wall = Instantiate(so_environment[Random.Range(4,6)], new Vector3(k - i_visionShifts, 0, j), Quaternion.Euler(0, 90 * Random.Range(-1, 3), 0));
+                            wall.transform.parent = lines[j].transform;                            
                             map[k + j * i_Map] = false;
                         }
                     }
@@ -737,8 +737,8 @@ public class LvlController : MonoBehaviour
                     for (int l = 0; l < 2; l++) {
                         if (Random.Range(0,3) < 1) {
                             float shift = Random.Range(0.3f, 0.45f);
-                            GameObject cubcub = Instantiate(cubesPrefab[Random.Range(0, 3)], new Vector3(j - i_visionShifts + (-shift + shift*2*k), 0, i + (-shift + shift*2*l)), Quaternion.Euler(0, 90 * Random.Range(-1, 4), 0));
-                            cubcub.transform.parent = lines[i].transform;
+                            GameObject cube = Instantiate(cubesPrefab[Random.Range(0, 3)], new Vector3(j - i_visionShifts + (-shift + shift*2*k), 0, i + (-shift + shift*2*l)), Quaternion.Euler(0, 90 * Random.Range(-1, 4), 0));
+                            cube.transform.parent = lines[i].transform;
                         }
                     }
                 }
@@ -834,11 +834,11 @@ public class LvlController : MonoBehaviour
         // the result is then clamped to -4..4.
         for (int i = waterLvlStartId + 10; i < pos - 15; i++) {
             if (i != waterLvlStartId + 10) {
-                int rndXumpDestance = Random.Range(0, 5);
-                if (rndXumpDestance == jump && jump == 0) {
+                int rndJumpDistance = Random.Range(0, 5);
+                if (rndJumpDistance == jump && jump == 0) {
                     jump = 1;
                 }
-                else jump = rndXumpDestance;
+                else jump = rndJumpDistance;
                 if (freeHallID+jump*direction != 4 && freeHallID + jump * direction != -4) {
                     freeHallID += jump * direction;
 
@@ -1017,19 +1017,19 @@ public class LvlController : MonoBehaviour
                     Instantiate(checkPointLine, new Vector3(0, 0, i - 0.5f), Quaternion.identity);
                 }           
                 lines[i] = Instantiate(so_floor[0], new Vector3(0, 0, i), Quaternion.Euler(0, 90, 0));
-                GameObject tender = Instantiate(so_environment[3], new Vector3(-5f, 0, i), Quaternion.Euler(0, -90, 0));
-                tender.transform.parent = lines[i].transform;
-                GameObject tender2 = Instantiate(so_environment[3], new Vector3(5f, 0, i), Quaternion.Euler(0, 90, 0));
-                tender2.transform.parent = lines[i].transform;
+                GameObject leftBorder = Instantiate(so_environment[3], new Vector3(-5f, 0, i), Quaternion.Euler(0, -90, 0));
+                leftBorder.transform.parent = lines[i].transform;
+                GameObject rightBorder = Instantiate(so_environment[3], new Vector3(5f, 0, i), Quaternion.Euler(0, 90, 0));
+                rightBorder.transform.parent = lines[i].transform;
                 // Side decoration: x = -5..-7 for j = 2..4 and x = 5..7 for j = 5..7.
                 for (int j = 2;j < 8; j++) {
                     if (j < 5) {
-                        GameObject tender3 = Instantiate(so_environment[0], new Vector3(-3 - j, 0, i), Quaternion.Euler(0, -90 * Random.Range(1, 5), 0));
-                        tender3.transform.parent = lines[i].transform;
+                        GameObject outerWall = Instantiate(so_environment[0], new Vector3(-3 - j, 0, i), Quaternion.Euler(0, -90 * Random.Range(1, 5), 0));
+                        outerWall.transform.parent = lines[i].transform;
                     }
                     else {
-                        GameObject tender3 = Instantiate(so_environment[0], new Vector3(j, 0, i), Quaternion.Euler(0, -90 * Random.Range(1, 5), 0));
-                        tender3.transform.parent = lines[i].transform;
+                        GameObject outerWall = Instantiate(so_environment[0], new Vector3(j, 0, i), Quaternion.Euler(0, -90 * Random.Range(1, 5), 0));
+                        outerWall.transform.parent = lines[i].transform;
                     }
                 }
             }
@@ -1078,8 +1078,8 @@ public class LvlController : MonoBehaviour
                 if (pt2 < 310) {
                     // Picks one of two 2x2 obstacle prefabs at random. Only the first one gets a
                     // random rotation.
-                    int cum = Random.Range(0, 2);
-                    if (cum == 0) {
+                    int rndObstacle = Random.Range(0, 2);
+                    if (rndObstacle == 0) {
                         GameObject hallObject = Instantiate(so_environment[12], new Vector3(pt, 0, pt2), Quaternion.Euler(0, 90 * Random.Range(-1, 3), 0));
                         hallObject.transform.parent = lines[Mathf.RoundToInt(pt2)].transform;
                     }
@@ -1115,8 +1115,8 @@ public class LvlController : MonoBehaviour
                             if (rndObj != 2) {
                                 rndFix = 90;
                             }
-                            GameObject kusok = Instantiate(so_environment[rndObj], new Vector3(k - i_visionShifts, 0, j), Quaternion.Euler(0, rndFix, 0));
-                            kusok.transform.parent = lines[j].transform;                            
+                            GameObject wall = Instantiate(so_environment[rndObj], new Vector3(k - i_visionShifts, 0, j), Quaternion.Euler(0, rndFix, 0));
+                            wall.transform.parent = lines[j].transform;                            
                             map[k + j * i_Map] = false;
                         }
                     }
@@ -1215,8 +1215,8 @@ public class LvlController : MonoBehaviour
         for(int i = -4; i < 5; i++) {
             if (i != 0) {
                 GameObject env_sandExit = Instantiate(so_environment[0], new Vector3(i, 0, 110), Quaternion.Euler(0, 90 * Random.Range(-1, 3), 0));                
-                GameObject tender3 = Instantiate(so_environment[3], new Vector3(i, 0, 110), Quaternion.identity);
-                tender3.transform.parent = lines[110].transform;
+                GameObject exitBorder = Instantiate(so_environment[3], new Vector3(i, 0, 110), Quaternion.identity);
+                exitBorder.transform.parent = lines[110].transform;
                 env_sandExit.transform.parent = lines[110].transform;
                 if (i > -5 && i < 5) map[i + i_visionShifts + 110 * i_Map] = false;
             }
@@ -1267,18 +1267,18 @@ public class LvlController : MonoBehaviour
                 GameObject env = Instantiate(so_floor[6], new Vector3(0, -0.5f, i - 0.5f), Quaternion.Euler(0, 90, -90));
                 env.transform.parent = lines[i].transform;
             }
-            GameObject tender = Instantiate(so_environment[3], new Vector3(-5f, 0, i), Quaternion.Euler(0, -90, 0));
-            tender.transform.parent = lines[i].transform;
-            GameObject tender2 = Instantiate(so_environment[3], new Vector3(5f, 0, i), Quaternion.Euler(0, 90, 0));
-            tender2.transform.parent = lines[i].transform;
+            GameObject leftBorder = Instantiate(so_environment[3], new Vector3(-5f, 0, i), Quaternion.Euler(0, -90, 0));
+            leftBorder.transform.parent = lines[i].transform;
+            GameObject rightBorder = Instantiate(so_environment[3], new Vector3(5f, 0, i), Quaternion.Euler(0, 90, 0));
+            rightBorder.transform.parent = lines[i].transform;
             for (int j = 2; j < 8; j++) {
                 if (j < 5) {
-                    GameObject tender3 = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(-3 - j, 0, i), Quaternion.Euler(0, -90 * Random.Range(1, 5), 0));
-                    tender3.transform.parent = lines[i].transform;
+                    GameObject outerWall = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(-3 - j, 0, i), Quaternion.Euler(0, -90 * Random.Range(1, 5), 0));
+                    outerWall.transform.parent = lines[i].transform;
                 }
                 else {
-                    GameObject tender3 = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(j, 0, i), Quaternion.Euler(0, -90 * Random.Range(1, 5), 0));
-                    tender3.transform.parent = lines[i].transform;
+                    GameObject outerWall = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(j, 0, i), Quaternion.Euler(0, -90 * Random.Range(1, 5), 0));
+                    outerWall.transform.parent = lines[i].transform;
                 }
             }
         }
@@ -1295,17 +1295,17 @@ public class LvlController : MonoBehaviour
             if (Gen < carSegmentChance) {
                 int doubled = 1 - 2 * Random.Range(0, 2);
                 lines[i] = Instantiate(so_floor[6], new Vector3(0, 0, i), Quaternion.Euler(0, 90, 0));
-                GameObject tender = Instantiate(so_environment[3], new Vector3(-5f, 0, i), Quaternion.Euler(0, -90, 0));
-                tender.transform.parent = lines[i].transform;
-                GameObject tender2 = Instantiate(so_environment[3], new Vector3(5f, 0, i), Quaternion.Euler(0, 90, 0));
-                tender2.transform.parent = lines[i].transform;
+                GameObject leftBorder = Instantiate(so_environment[3], new Vector3(-5f, 0, i), Quaternion.Euler(0, -90, 0));
+                leftBorder.transform.parent = lines[i].transform;
+                GameObject rightBorder = Instantiate(so_environment[3], new Vector3(5f, 0, i), Quaternion.Euler(0, 90, 0));
+                rightBorder.transform.parent = lines[i].transform;
                 for (int j = 2; j < 8; j++) {
                     if (j < 5) {
-                        GameObject tender3 = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(-3 - j, 0, i), Quaternion.Euler(0, -90 * Random.Range(1, 5), 0));
-                        tender3.transform.parent = lines[i].transform;
+                        GameObject outerWall = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(-3 - j, 0, i), Quaternion.Euler(0, -90 * Random.Range(1, 5), 0));
+                        outerWall.transform.parent = lines[i].transform;
                     } else {
-                        GameObject tender3 = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(j, 0, i), Quaternion.Euler(0, -90 * Random.Range(1, 5), 0));
-                        tender3.transform.parent = lines[i].transform;
+                        GameObject outerWall = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(j, 0, i), Quaternion.Euler(0, -90 * Random.Range(1, 5), 0));
+                        outerWall.transform.parent = lines[i].transform;
                     }
                 }
                 i++;
@@ -1325,17 +1325,17 @@ public class LvlController : MonoBehaviour
                 // Zeroing the chance allows only one car block per half.
                 carSegmentChance = 0;
 
-                tender = Instantiate(so_environment[3], new Vector3(-5f, 0, i), Quaternion.Euler(0, -90, 0));
-                tender.transform.parent = lines[i].transform;
-                tender2 = Instantiate(so_environment[3], new Vector3(5f, 0, i), Quaternion.Euler(0, 90, 0));
-                tender2.transform.parent = lines[i].transform;
+                leftBorder = Instantiate(so_environment[3], new Vector3(-5f, 0, i), Quaternion.Euler(0, -90, 0));
+                leftBorder.transform.parent = lines[i].transform;
+                rightBorder = Instantiate(so_environment[3], new Vector3(5f, 0, i), Quaternion.Euler(0, 90, 0));
+                rightBorder.transform.parent = lines[i].transform;
                 for (int j = 2; j < 8; j++) {
                     if (j < 5) {
-                        GameObject tender3 = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(-3 - j, 0, i), Quaternion.Euler(0, -90 * Random.Range(1, 5), 0));
-                        tender3.transform.parent = lines[i].transform;
+                        GameObject outerWall = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(-3 - j, 0, i), Quaternion.Euler(0, -90 * Random.Range(1, 5), 0));
+                        outerWall.transform.parent = lines[i].transform;
                     } else {
-                        GameObject tender3 = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(j, 0, i), Quaternion.Euler(0, -90 * Random.Range(1, 5), 0));
-                        tender3.transform.parent = lines[i].transform;
+                        GameObject outerWall = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(j, 0, i), Quaternion.Euler(0, -90 * Random.Range(1, 5), 0));
+                        outerWall.transform.parent = lines[i].transform;
                     }
                 }
             }
@@ -1361,18 +1361,18 @@ public class LvlController : MonoBehaviour
             else {
                 lines[i] = Instantiate(so_floor[6], new Vector3(0, 0, i), Quaternion.Euler(0, 90, 0));
                 
-                GameObject tender = Instantiate(so_environment[3], new Vector3(-5f, 0, i), Quaternion.Euler(0, -90, 0));
-                tender.transform.parent = lines[i].transform;
-                GameObject tender2 = Instantiate(so_environment[3], new Vector3(5f, 0, i), Quaternion.Euler(0, 90, 0));
-                tender2.transform.parent = lines[i].transform;
+                GameObject leftBorder = Instantiate(so_environment[3], new Vector3(-5f, 0, i), Quaternion.Euler(0, -90, 0));
+                leftBorder.transform.parent = lines[i].transform;
+                GameObject rightBorder = Instantiate(so_environment[3], new Vector3(5f, 0, i), Quaternion.Euler(0, 90, 0));
+                rightBorder.transform.parent = lines[i].transform;
                 for (int j = 2; j < 8; j++) {
                     if (j < 5) {
-                        GameObject tender3 = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(-3 - j, 0, i), Quaternion.Euler(0, -90 * Random.Range(1, 5), 0));
-                        tender3.transform.parent = lines[i].transform;
+                        GameObject outerWall = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(-3 - j, 0, i), Quaternion.Euler(0, -90 * Random.Range(1, 5), 0));
+                        outerWall.transform.parent = lines[i].transform;
                     }
                     else {
-                        GameObject tender3 = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(j, 0, i), Quaternion.Euler(0, -90 * Random.Range(1, 5), 0));
-                        tender3.transform.parent = lines[i].transform;
+                        GameObject outerWall = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(j, 0, i), Quaternion.Euler(0, -90 * Random.Range(1, 5), 0));
+                        outerWall.transform.parent = lines[i].transform;
                     }
                 }
             }
@@ -1437,8 +1437,8 @@ public class LvlController : MonoBehaviour
                     if (rndGenerator < toWall && j < cityLvlStartId + 40) {
                         toWall--;
                         if (map[k + j * i_Map] && k - i_visionShifts != freeHallID) {                            
-                            GameObject kusok = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(k - i_visionShifts, 0, j), Quaternion.Euler(0, -90 * Random.Range(1, 5), 0));
-                            kusok.transform.parent = lines[j].transform;                            
+                            GameObject wall = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(k - i_visionShifts, 0, j), Quaternion.Euler(0, -90 * Random.Range(1, 5), 0));
+                            wall.transform.parent = lines[j].transform;                            
                             map[k + j * i_Map] = false;
                         }
                     }
@@ -1468,18 +1468,18 @@ public class LvlController : MonoBehaviour
         lines[cityLvlStartId + check1] = Instantiate(broken_cabel_Line, new Vector3(shift, 0, cityLvlStartId + check1 + 0.5f), Quaternion.identity);
         lines[cityLvlStartId + check1 + 1] = lines[cityLvlStartId + check1];
         for (int i = cityLvlStartId + 48; i < cityLvlStartId + 52; i++) {
-            GameObject tender = Instantiate(so_environment[3], new Vector3(-5f, 0, i), Quaternion.Euler(0, -90, 0));
-            tender.transform.parent = lines[i].transform;
-            GameObject tender2 = Instantiate(so_environment[3], new Vector3(5f, 0, i), Quaternion.Euler(0, 90, 0));
-            tender2.transform.parent = lines[i].transform;
+            GameObject leftBorder = Instantiate(so_environment[3], new Vector3(-5f, 0, i), Quaternion.Euler(0, -90, 0));
+            leftBorder.transform.parent = lines[i].transform;
+            GameObject rightBorder = Instantiate(so_environment[3], new Vector3(5f, 0, i), Quaternion.Euler(0, 90, 0));
+            rightBorder.transform.parent = lines[i].transform;
             for (int j = 2; j < 8; j++) {
                 if (j < 5) {
-                    GameObject tender3 = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(-3 - j, 0, i), Quaternion.Euler(0, -90 * Random.Range(1, 5), 0));
-                    tender3.transform.parent = lines[i].transform;
+                    GameObject outerWall = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(-3 - j, 0, i), Quaternion.Euler(0, -90 * Random.Range(1, 5), 0));
+                    outerWall.transform.parent = lines[i].transform;
                 }
                 else {
-                    GameObject tender3 = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(j, 0, i), Quaternion.Euler(0, -90 * Random.Range(1, 5), 0));
-                    tender3.transform.parent = lines[i].transform;
+                    GameObject outerWall = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(j, 0, i), Quaternion.Euler(0, -90 * Random.Range(1, 5), 0));
+                    outerWall.transform.parent = lines[i].transform;
                 }
             }
         }
@@ -1499,18 +1499,18 @@ public class LvlController : MonoBehaviour
             if (Gen < carSegmentChance) {
                 int doubled = 1 - 2 * Random.Range(0, 2);
                 lines[i] = Instantiate(so_floor[7], new Vector3(0, 0, i), Quaternion.Euler(0, 90, 0));
-                GameObject tender = Instantiate(so_environment[3], new Vector3(-5f, 0, i), Quaternion.Euler(0, -90, 0));
-                tender.transform.parent = lines[i].transform;
-                GameObject tender2 = Instantiate(so_environment[3], new Vector3(5f, 0, i), Quaternion.Euler(0, 90, 0));
-                tender2.transform.parent = lines[i].transform;
+                GameObject leftBorder = Instantiate(so_environment[3], new Vector3(-5f, 0, i), Quaternion.Euler(0, -90, 0));
+                leftBorder.transform.parent = lines[i].transform;
+                GameObject rightBorder = Instantiate(so_environment[3], new Vector3(5f, 0, i), Quaternion.Euler(0, 90, 0));
+                rightBorder.transform.parent = lines[i].transform;
                 for (int j = 2; j < 8; j++) {
                     if (j < 5) {
-                        GameObject tender3 = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(-3 - j, 0, i), Quaternion.Euler(0, -90 * Random.Range(1, 5), 0));
-                        tender3.transform.parent = lines[i].transform;
+                        GameObject outerWall = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(-3 - j, 0, i), Quaternion.Euler(0, -90 * Random.Range(1, 5), 0));
+                        outerWall.transform.parent = lines[i].transform;
                     }
                     else {
-                        GameObject tender3 = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(j, 0, i), Quaternion.Euler(0, -90 * Random.Range(1, 5), 0));
-                        tender3.transform.parent = lines[i].transform;
+                        GameObject outerWall = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(j, 0, i), Quaternion.Euler(0, -90 * Random.Range(1, 5), 0));
+                        outerWall.transform.parent = lines[i].transform;
                     }
                 }
                 i++;
@@ -1525,17 +1525,17 @@ public class LvlController : MonoBehaviour
                 lines[i] = Instantiate(so_floor[7], new Vector3(0, 0, i), Quaternion.Euler(0, 90, 0));
                 carSegmentChance = 0;
 
-                tender = Instantiate(so_environment[3], new Vector3(-5f, 0, i), Quaternion.Euler(0, -90, 0));
-                tender.transform.parent = lines[i].transform;
-                tender2 = Instantiate(so_environment[3], new Vector3(5f, 0, i), Quaternion.Euler(0, 90, 0));
-                tender2.transform.parent = lines[i].transform;
+                leftBorder = Instantiate(so_environment[3], new Vector3(-5f, 0, i), Quaternion.Euler(0, -90, 0));
+                leftBorder.transform.parent = lines[i].transform;
+                rightBorder = Instantiate(so_environment[3], new Vector3(5f, 0, i), Quaternion.Euler(0, 90, 0));
+                rightBorder.transform.parent = lines[i].transform;
                 for (int j = 2; j < 8; j++) {
                     if (j < 5) {
-                        GameObject tender3 = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(-3 - j, 0, i), Quaternion.Euler(0, -90 * Random.Range(1, 5), 0));
-                        tender3.transform.parent = lines[i].transform;
+                        GameObject outerWall = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(-3 - j, 0, i), Quaternion.Euler(0, -90 * Random.Range(1, 5), 0));
+                        outerWall.transform.parent = lines[i].transform;
                     } else {
-                        GameObject tender3 = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(j, 0, i), Quaternion.Euler(0, -90 * Random.Range(1, 5), 0));
-                        tender3.transform.parent = lines[i].transform;
+                        GameObject outerWall = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(j, 0, i), Quaternion.Euler(0, -90 * Random.Range(1, 5), 0));
+                        outerWall.transform.parent = lines[i].transform;
                     }
                 }
             }
@@ -1559,17 +1559,17 @@ public class LvlController : MonoBehaviour
             else {
                 lines[i] = Instantiate(so_floor[5], new Vector3(0, 0, i), Quaternion.Euler(0, 90, 0));
 
-                GameObject tender = Instantiate(so_environment[3], new Vector3(-5f, 0, i), Quaternion.Euler(0, -90, 0));
-                tender.transform.parent = lines[i].transform;
-                GameObject tender2 = Instantiate(so_environment[3], new Vector3(5f, 0, i), Quaternion.Euler(0, 90, 0));
-                tender2.transform.parent = lines[i].transform;
+                GameObject leftBorder = Instantiate(so_environment[3], new Vector3(-5f, 0, i), Quaternion.Euler(0, -90, 0));
+                leftBorder.transform.parent = lines[i].transform;
+                GameObject rightBorder = Instantiate(so_environment[3], new Vector3(5f, 0, i), Quaternion.Euler(0, 90, 0));
+                rightBorder.transform.parent = lines[i].transform;
                 for (int j = 2; j < 8; j++) {
                     if (j < 5) {
-                        GameObject tender3 = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(-3 - j, 0, i), Quaternion.Euler(0, -90 * Random.Range(1, 5), 0));
-                        tender3.transform.parent = lines[i].transform;
+                        GameObject outerWall = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(-3 - j, 0, i), Quaternion.Euler(0, -90 * Random.Range(1, 5), 0));
+                        outerWall.transform.parent = lines[i].transform;
                     } else {
-                        GameObject tender3 = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(j, 0, i), Quaternion.Euler(0, -90 * Random.Range(1, 5), 0));
-                        tender3.transform.parent = lines[i].transform;
+                        GameObject outerWall = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(j, 0, i), Quaternion.Euler(0, -90 * Random.Range(1, 5), 0));
+                        outerWall.transform.parent = lines[i].transform;
                     }
                 }
             }
@@ -1603,9 +1603,9 @@ public class LvlController : MonoBehaviour
                 // Every third row gets 3..5 taller walls at a fixed rotation. Other rows get 1..3
                 // normal walls.
                 int toWall = Random.Range(3, 6 - pt1);
-                bool randomdy = false;
+                bool tallWalls = false;
                 if (j % 3 == 0) {
-                    randomdy = true;
+                    tallWalls = true;
                 }                
                 else toWall = Random.Range(1, 4 - pt1);
                 for (int k = 0; k < i_Map; k++) {
@@ -1614,14 +1614,14 @@ public class LvlController : MonoBehaviour
                         toWall--;
                         if (map[k + j * i_Map] && k - i_visionShifts != freeHallID) {
                             int rndFix = 90 * Random.Range(1, 4);
-                            GameObject kusok;
-                            if (randomdy) {
-                                kusok = Instantiate(so_environment[Random.Range(21, 23)], new Vector3(k - i_visionShifts, 0, j), Quaternion.Euler(0, -90, 0));
+                            GameObject wall;
+                            if (tallWalls) {
+                                wall = Instantiate(so_environment[Random.Range(21, 23)], new Vector3(k - i_visionShifts, 0, j), Quaternion.Euler(0, -90, 0));
                             }
                             else {                                
-                                kusok = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(k - i_visionShifts, 0, j), Quaternion.Euler(0, rndFix, 0));
+                                wall = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(k - i_visionShifts, 0, j), Quaternion.Euler(0, rndFix, 0));
                             }
-                            kusok.transform.parent = lines[j].transform;                            
+                            wall.transform.parent = lines[j].transform;                            
                             map[k + j * i_Map] = false;
                         }
                     }
@@ -1704,18 +1704,18 @@ public class LvlController : MonoBehaviour
             }
             if (pt) {
                 lines[i] = Instantiate(so_floor[5], new Vector3(0, 0, i), Quaternion.Euler(0, 90, 0));
-                GameObject tender = Instantiate(so_environment[3], new Vector3(-5f, 0, i), Quaternion.Euler(0, -90, 0));
-                tender.transform.parent = lines[i].transform;
-                GameObject tender2 = Instantiate(so_environment[3], new Vector3(5f, 0, i), Quaternion.Euler(0, 90, 0));
-                tender2.transform.parent = lines[i].transform;
+                GameObject leftBorder = Instantiate(so_environment[3], new Vector3(-5f, 0, i), Quaternion.Euler(0, -90, 0));
+                leftBorder.transform.parent = lines[i].transform;
+                GameObject rightBorder = Instantiate(so_environment[3], new Vector3(5f, 0, i), Quaternion.Euler(0, 90, 0));
+                rightBorder.transform.parent = lines[i].transform;
                 for (int j = 2; j < 8; j++) {
                     if (j < 5) {
-                        GameObject tender3 = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(-3 - j, 0, i), Quaternion.Euler(0, -90 * Random.Range(1, 5), 0));
-                        tender3.transform.parent = lines[i].transform;
+                        GameObject outerWall = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(-3 - j, 0, i), Quaternion.Euler(0, -90 * Random.Range(1, 5), 0));
+                        outerWall.transform.parent = lines[i].transform;
                     }
                     else {
-                        GameObject tender3 = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(j, 0, i), Quaternion.Euler(0, -90 * Random.Range(1, 5), 0));
-                        tender3.transform.parent = lines[i].transform;
+                        GameObject outerWall = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(j, 0, i), Quaternion.Euler(0, -90 * Random.Range(1, 5), 0));
+                        outerWall.transform.parent = lines[i].transform;
                     }
                 }
             }
@@ -1758,8 +1758,8 @@ public class LvlController : MonoBehaviour
                         toWall--;
                         if (map[k + j * i_Map] && k - i_visionShifts != freeHallID) {
                             int rndFix = 90 * Random.Range(1, 4);
-                            GameObject kusok = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(k - i_visionShifts, 0, j), Quaternion.Euler(0, rndFix, 0));                            
-                            kusok.transform.parent = lines[j].transform;                            
+                            GameObject wall = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(k - i_visionShifts, 0, j), Quaternion.Euler(0, rndFix, 0));                            
+                            wall.transform.parent = lines[j].transform;                            
                             map[k + j * i_Map] = false;
                         }
                     }
@@ -1797,8 +1797,8 @@ public class LvlController : MonoBehaviour
                         toWall--;
                         if (map[k + j * i_Map] && k - i_visionShifts != freeHallID) {
                             int rndFix = 90 * Random.Range(1, 4);
-                            GameObject kusok = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(k - i_visionShifts, 0, j), Quaternion.Euler(0, rndFix, 0));
-                            kusok.transform.parent = lines[j].transform;
+                            GameObject wall = Instantiate(so_environment[Random.Range(18, 21)], new Vector3(k - i_visionShifts, 0, j), Quaternion.Euler(0, rndFix, 0));
+                            wall.transform.parent = lines[j].transform;
                             
                             map[k + j * i_Map] = false;
                         }

@@ -338,11 +338,11 @@ public class PlayerController : MonoBehaviour
 
             if (ownTransform.localScale != Vector3.one)
             {
-                Vector3 pos = ownTransform.localScale;
+                Vector3 scale = ownTransform.localScale;
                 growTime += Time.deltaTime * 3f;
 
-                pos = Vector3.Lerp(pos, Vector3.one, growTime);
-                ownTransform.localScale = pos;
+                scale = Vector3.Lerp(scale, Vector3.one, growTime);
+                ownTransform.localScale = scale;
             }
 
             currentPos = ownTransform.position;
@@ -994,10 +994,10 @@ public class PlayerController : MonoBehaviour
 
             if (growUp)
             {
-                Vector3 pos = ownTransform.localScale;
+                Vector3 scale = ownTransform.localScale;
                 growTime += Time.deltaTime * 5f;
-                pos = Vector3.Lerp(pos, Vector3.one, growTime);
-                ownTransform.localScale = pos;
+                scale = Vector3.Lerp(scale, Vector3.one, growTime);
+                ownTransform.localScale = scale;
 
                 // After growing back, a still-held button starts the squash again so a long press
                 // keeps charging.
@@ -1076,11 +1076,11 @@ public class PlayerController : MonoBehaviour
                 // While airborne any squash left from the press is eased back to normal scale.
                 if (ownTransform.localScale != Vector3.one)
                 {
-                    Vector3 pos = ownTransform.localScale;
+                    Vector3 scale = ownTransform.localScale;
                     growTime += Time.deltaTime * 3f;
 
-                    pos = Vector3.Lerp(pos, Vector3.one, growTime);
-                    ownTransform.localScale = pos;
+                    scale = Vector3.Lerp(scale, Vector3.one, growTime);
+                    ownTransform.localScale = scale;
                 }
 
                 currentPos = ownTransform.position;
@@ -1227,11 +1227,11 @@ public class PlayerController : MonoBehaviour
                 // charge-up pose.
                 if (growDown)
                 {
-                    Vector3 pos = ownTransform.localScale;
+                    Vector3 scale = ownTransform.localScale;
                     growTime += Time.deltaTime * 3.5f;
 
-                    pos = Vector3.Lerp(pos, new Vector3(1.05f, 0.8f, 1f), growTime);
-                    ownTransform.localScale = pos;
+                    scale = Vector3.Lerp(scale, new Vector3(1.05f, 0.8f, 1f), growTime);
+                    ownTransform.localScale = scale;
                 }
 
 
