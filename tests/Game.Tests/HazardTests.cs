@@ -1,4 +1,4 @@
-// J12, J22, J23: hazards end the run in the wasted panel, the main light blends to the zone, the camera shakes.
+// Hazards end the run in the wasted panel, the main light blends to the zone, the camera shakes.
 // The level is random, so hazards are put in the player's way on purpose.
 using System;
 using System.IO;
@@ -50,7 +50,7 @@ public class HazardTests
     }
 
     [Fact]
-    public void J12_ACarDrivenIntoThePlayerEndsTheRunInTheWastedPanel()
+    public void ACarDrivenIntoThePlayerEndsTheRunInTheWastedPanel()
     {
         Assert.Equal("", TestScenes.Load(1, ("currentLvl", 1), ("FirstPlay", 0), ("storyTellingPanel1", 1)));
         int row = Enumerable.Range(114, 90).First(r => Lvl.lines[r].CompareTag("road"));
@@ -65,7 +65,7 @@ public class HazardTests
     }
 
     [Fact]
-    public void J12_AMeteorSetsThePlayerOnFireAndEndsTheRunThreeSecondsLater()
+    public void AMeteorSetsThePlayerOnFireAndEndsTheRunThreeSecondsLater()
     {
         Assert.Equal("", TestScenes.Load(1, ("FirstPlay", 0), ("storyTellingPanel0", 1)));
         PlayerController pc = Pc;
@@ -85,7 +85,7 @@ public class HazardTests
     }
 
     [Fact]
-    public void J12_ASharkCarriesThePlayerOffAndEndsTheRun()
+    public void ASharkCarriesThePlayerOffAndEndsTheRun()
     {
         Assert.Equal("", TestScenes.Load(1, ("currentLvl", 2), ("FirstPlay", 0), ("storyTellingPanel2", 1)));
         PlayerController pc = Pc;
@@ -101,7 +101,7 @@ public class HazardTests
     }
 
     [Fact]
-    public void J22_TheMainLightBlendsToTheZoneThePlayerIsIn()
+    public void TheMainLightBlendsToTheZoneThePlayerIsIn()
     {
         Assert.Equal("", TestScenes.Load(1, ("currentLvl", 1), ("FirstPlay", 0), ("storyTellingPanel1", 1)));
         MainLightController c = Lvl.lights_Array[2].GetComponent<MainLightController>();
@@ -119,7 +119,7 @@ public class HazardTests
     }
 
     [Fact]
-    public void J23_HitsShakeTheLensOnceAndTheVolcanoAndCableHoldShakes()
+    public void HitsShakeTheLensOnceAndTheVolcanoAndCableHoldShakes()
     {
         Assert.Equal("", TestScenes.Load(1, ("currentLvl", 1), ("FirstPlay", 0), ("storyTellingPanel1", 1)));
         Assert.True(CameraShaker.Instance.RestPositionOffset == Lens.localPosition, "no jolt at load");

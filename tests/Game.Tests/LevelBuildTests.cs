@@ -1,4 +1,4 @@
-// J7: the gameplay scene as built loads, and LvlController lays every zone's rows, checkpoints and coins.
+// The gameplay scene as built loads, and LvlController lays every zone's rows, checkpoints and coins.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

@@ -1,5 +1,6 @@
-// J8 to J11, J13 to J15 in the gameplay scene as the start program builds it: keys, the control buttons' pointer events
-// and the panels' buttons; where the level is random the player is placed through its fields.
+// Hops, the tutorial, rivers, coins, checkpoints, restart and pause in the gameplay scene as the start program builds
+// it: keys, the control buttons' pointer events and the panels' buttons; where the level is random the player is placed
+// through its fields.
 using System.Linq;
 using EZCameraShake;
 using UnityEngine;
@@ -38,7 +39,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void J8_KeysTapAndSwipeHopTheFifthFlipsAndTheCameraFollows()
+    public void KeysTapAndSwipeHopTheFifthFlipsAndTheCameraFollows()
     {
         Assert.Equal("", LoadPlaying());
         Place(0f, 5f);
@@ -64,7 +65,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void J9_FirstLaunchTutorialTapThenSwipe()
+    public void FirstLaunchTutorialTapThenSwipe()
     {
         Assert.Equal("", TestScenes.Load(1));
         Assert.True(Pc.transform.position.z == 5f && GameObject.Find("ControlButton") == null);
@@ -79,7 +80,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void J10_APlateCarriesAndDipsAndPastFiveEndsTheRun()
+    public void APlateCarriesAndDipsAndPastFiveEndsTheRun()
     {
         Assert.Equal("", LoadPlaying());
         (int x, int z) = RiverAhead(16, "water");
@@ -105,7 +106,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void J11_ACoinRaisesTheCounterAndGoes()
+    public void ACoinRaisesTheCounterAndGoes()
     {
         Assert.Equal("", TestScenes.Load(1));
         coinCollect coin = Engine.Live().Select(g => g.GetComponent<coinCollect>()).First(c => c != null);
@@ -120,7 +121,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void J13_CrossingACheckpointSavesItAndTheNextLoadStartsThere()
+    public void CrossingACheckpointSavesItAndTheNextLoadStartsThere()
     {
         Assert.Equal("", LoadPlaying());
         Place(Enumerable.Range(-4, 9).First(i => Free(i, 49) && Free(i, 50)), 49f);
@@ -137,7 +138,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void J14_RestartAtTheCheckpointRestartTheLevelAndBackToTheMenu()
+    public void RestartAtTheCheckpointRestartTheLevelAndBackToTheMenu()
     {
         Assert.Equal("", LoadPlaying(("lavaCheck", 1), ("currentLvlCollectedCoins0", 4)));
         Pc.wastedmth();
@@ -155,7 +156,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void J15_PauseStopsTimeAndSoundAndContinueResumes()
+    public void PauseStopsTimeAndSoundAndContinueResumes()
     {
         Assert.Equal("", LoadPlaying());
         Transform plate = Lvl.lines[RiverAhead(16, "water").z].GetComponent<LavaRiverController>().plits[0].transform;

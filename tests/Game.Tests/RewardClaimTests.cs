@@ -1,4 +1,4 @@
-// J24: the reward claim through CriptoScript and CodeConfirm against the campaign API replacement, run on a free loopback port.
+// The reward claim through CriptoScript and CodeConfirm against the campaign API replacement, run on a free loopback port.
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -85,14 +85,14 @@ public class RewardClaimTests : IDisposable
     }
 
     [Fact]
-    public void J24_ClientGetsTheReward()
+    public void ClientGetsTheReward()
     {
         Confirm(SendPhone("79121234567")[0], "okPanel");
         Assert.Equal(1, PlayerPrefs.GetInt("RocketRubles"));
     }
 
     [Fact]
-    public void J24_NotClientOpensSignUpThenStartScreenAndKeepsThePanel()
+    public void NotClientOpensSignUpThenStartScreenAndKeepsThePanel()
     {
         Confirm(SendPhone("79990001122")[0], "notClientPanel");
         Named("urlButton").GetComponent<Button>().onClick.Invoke();
@@ -108,7 +108,7 @@ public class RewardClaimTests : IDisposable
     }
 
     [Fact]
-    public void J24_WrongCodeShowsTheServersError()
+    public void WrongCodeShowsTheServersError()
     {
         string[] sent = SendPhone("79121234567", 2);
         Confirm(Enumerable.Range(0, 10000).Select(n => n.ToString("D4")).First(c => !sent.Contains(c)), "errorText");
@@ -118,7 +118,7 @@ public class RewardClaimTests : IDisposable
     }
 
     [Fact]
-    public void J24_NoAnswerShowsTheRequestsError()
+    public void NoAnswerShowsTheRequestsError()
     {
         string code = SendPhone("79121234567")[0];
         api.Kill();

@@ -1,4 +1,4 @@
-// J1 to J6: the start screen as the start program builds it, pressed through its buttons' onClick.
+// The start screen as the start program builds it, pressed through its buttons' onClick.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -25,7 +25,7 @@ public class StartScreenTests
     }
 
     [Fact]
-    public void J1_StartLoadsGameplay()
+    public void StartLoadsGameplay()
     {
         TestScenes.Load(0);
         TestScenes.Step(10);
@@ -36,7 +36,7 @@ public class StartScreenTests
     }
 
     [Fact]
-    public void J2_OptionsShowAndHide()
+    public void OptionsShowAndHide()
     {
         TestScenes.Load(0);
         TestScenes.Step();
@@ -49,7 +49,7 @@ public class StartScreenTests
     }
 
     [Fact]
-    public void J3_SoundFlipsPrefIconAndVolume()
+    public void SoundFlipsPrefIconAndVolume()
     {
         TestScenes.Load(0);
         TestScenes.Step();
@@ -71,7 +71,7 @@ public class StartScreenTests
     }
 
     [Fact]
-    public void J4_ShadowsOffReachesGameplayLight()
+    public void ShadowsOffReachesGameplayLight()
     {
         TestScenes.Load(0);
         TestScenes.Step();
@@ -91,7 +91,7 @@ public class StartScreenTests
     }
 
     [Fact]
-    public void J5_WipeClearsPrefsAndReloads()
+    public void WipeClearsPrefsAndReloads()
     {
         TestScenes.Load(0);
         TestScenes.Step();
@@ -108,7 +108,7 @@ public class StartScreenTests
     }
 
     [Fact]
-    public void J6_MusicFollowsSceneAndZone()
+    public void MusicFollowsSceneAndZone()
     {
         TestScenes.Load(0);
         TestScenes.Step();

@@ -1,5 +1,6 @@
-// J16 to J21 in the gameplay scene as the start program builds it: the player placed through its fields and hopped by
-// keys, the panels' buttons pressed through onClick; the magic box's and the cat's clips play through the Animator.
+// Level ends, story, rocket, final, next level, the magic box and the cat in the gameplay scene as the start program
+// builds it: the player placed through its fields and hopped by keys, the panels' buttons pressed through onClick; the
+// magic box's and the cat's clips play through the Animator.
 // Then the rules they rest on: chapters' pages, the no-more key, the woken cat.
 using System;
 using System.Linq;
@@ -42,7 +43,7 @@ public class StoryTests
     }
 
     [Fact]
-    public void J16_PastZ112_5LevelOneBeginsWithItsPanel()
+    public void PastZ112_5LevelOneBeginsWithItsPanel()
     {
         Assert.Equal("", LoadPlaying());
         Place(0f, 112f);
@@ -59,7 +60,7 @@ public class StoryTests
     }
 
     [Fact]
-    public void J17_TheIntroTypesItsChapterContinuePagesAndClosesIt()
+    public void TheIntroTypesItsChapterContinuePagesAndClosesIt()
     {
         Assert.Equal("", TestScenes.Load(1));
         Assert.True(Panel(0).activeSelf && Cam.mainCam.orthographicSize == 2.5f);
@@ -77,7 +78,7 @@ public class StoryTests
     [Theory]
     [InlineData(1, 207, 220f, 2)]
     [InlineData(2, 294, 315f, 3)]
-    public void J18_TheQiwiCoinFliesThePlayerToTheNextLevel(int level, int from, float to, int next)
+    public void TheQiwiCoinFliesThePlayerToTheNextLevel(int level, int from, float to, int next)
     {
         Assert.Equal("", LoadPlaying(("currentLvl", level), ("storyTellingPanel" + level, 1)));
         qiwiCoinCollect coin = Engine.Live().Select(g => g.GetComponent<qiwiCoinCollect>()).Single(c => c != null && Mathf.RoundToInt(c.transform.position.z) == from);
@@ -89,7 +90,7 @@ public class StoryTests
     }
 
     [Fact]
-    public void J19_TheFinalCoinsLastPageFliesTo417TheFinalPanelsButtonWrapsToLevel0()
+    public void TheFinalCoinsLastPageFliesTo417TheFinalPanelsButtonWrapsToLevel0()
     {
         Assert.Equal("", LoadPlaying(("currentLvl", 3), ("storyTellingPanel3", 1), ("currentLvlCollectedCoins3", 7)));
         GameObject bird = Find<FinalQiwiCoin>().qiwiBird;
@@ -110,7 +111,7 @@ public class StoryTests
     }
 
     [Fact]
-    public void J20_MoreThanTenPressesLoadTheNextLevel()
+    public void MoreThanTenPressesLoadTheNextLevel()
     {
         Assert.Equal("", LoadPlaying(("currentLvl", 1), ("storyTellingPanel1", 1)));
         for (int i = 0; i < 10; i++)
@@ -123,7 +124,7 @@ public class StoryTests
     }
 
     [Fact]
-    public void J21_TheBumpedBoxBringsOutItsEggWhichGivesTenOnceAndWakesTheCat()
+    public void TheBumpedBoxBringsOutItsEggWhichGivesTenOnceAndWakesTheCat()
     {
         Assert.Equal("", LoadPlaying());
         MagicBox box = Lvl.magicBox.GetComponent<MagicBox>();

@@ -1,4 +1,4 @@
-// J25 screenshots, J26 texture download, J27 the third scene's pieces, through the scenes as the start program builds them.
+// Screenshots, the texture download and the third scene's pieces, through the scenes as the start program builds them.
 using System;
 using System.IO;
 using System.Linq;
@@ -27,7 +27,7 @@ public class ThirdSceneTests
     }
 
     [Fact]
-    public void J25ScreenshotsAreScreenSizedPngs()
+    public void ScreenshotsAreScreenSizedPngs()
     {
         FreshData();
         File.Delete("RocketCityScreen");
@@ -48,7 +48,7 @@ public class ThirdSceneTests
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
-    public void J26DownloadedTextureIsWrittenAgain(bool http)
+    public void DownloadedTextureIsWrittenAgain(bool http)
     {
         string source = Path.Combine(Path.GetTempPath(), "game-tests-tex.png");
         byte[] red = { 255, 0, 0, 255, 0, 0, 255, 255 };
@@ -86,7 +86,7 @@ public class ThirdSceneTests
     }
 
     [Fact]
-    public void J27PiecesDoTheirJobs()
+    public void PiecesDoTheirJobs()
     {
         Assert.Equal("", TestScenes.Load(2, ("currentLvl", 1)));
         Assert.Equal(40, Engine.Live().Count(g => g.name == "lavaFloor(Clone)"));
