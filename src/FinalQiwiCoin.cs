@@ -58,11 +58,10 @@ public class FinalQiwiCoin : MonoBehaviour
     {
         if (other.tag == "Player")
         {
-            string eventName = "endOfLvl";
             Dictionary<string, object> eventVal = new Dictionary<string, object>();
             eventVal.Add("lvl", lvlcontroller.currentLvl);
             eventVal.Add("coins", lvlcontroller.coins);
-            Analytics.CustomEvent(eventName, eventVal);
+            Analytics.CustomEvent("endOfLvl", eventVal);
             player.mainCamera.GetComponent<CameraFollow>().StartCoroutine(player.mainCamera.GetComponent<CameraFollow>().sizeDown());
             print(player.mainCamera.name);
             AppsFlyer.trackRichEvent("FinishLevel4", new Dictionary<string, string>());

@@ -114,7 +114,6 @@ public class LavaRiverPlita : MonoBehaviour
 
     public Vector3 nextPositionCalculation(float time)
     {
-        Vector3 newPos = ownTransform.position + velocity*time;
-        return newPos;
+        return ownTransform.position + velocity*time;
     }
 }

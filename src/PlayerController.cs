@@ -681,23 +681,21 @@ public class PlayerController : MonoBehaviour
                 }
                 if (additionalVect == Vector3.forward)
                 {
-                    int lin = lineId;
-                    lvlController.lines[Mathf.Min(lin + 19, lastLineId)].SetActive(true);
-                    if (lin - 15 > -1)
+                    lvlController.lines[Mathf.Min(lineId + 19, lastLineId)].SetActive(true);
+                    if (lineId - 15 > -1)
                     {
-                        lvlController.lines[lin - 15].SetActive(false);
+                        lvlController.lines[lineId - 15].SetActive(false);
                     }
                 }
                 else if (additionalVect == Vector3.back)
                 {
-                    int lin = lineId;
                     if (lastLineId - playerNextMapPosition.z > 20)
                     {
-                        lvlController.lines[Mathf.Min(lin + 20, lastLineId)].SetActive(false);
+                        lvlController.lines[Mathf.Min(lineId + 20, lastLineId)].SetActive(false);
                     }
-                    if (lin - 14 > -1)
+                    if (lineId - 14 > -1)
                     {
-                        lvlController.lines[lin - 14].SetActive(true);
+                        lvlController.lines[lineId - 14].SetActive(true);
                     }
 
                 }

@@ -42,8 +42,7 @@ public class startCompanyButton : MonoBehaviour
     public void ActivateScene()
     {
         async.allowSceneActivation = true;
-        Dictionary<string, string> eventValue = new Dictionary<string, string>();
         // The start event is sent only when the player actually starts, not while preloading.
-        AppsFlyer.trackRichEvent("GameStart", eventValue);
+        AppsFlyer.trackRichEvent("GameStart", new Dictionary<string, string>());
     }
 }
