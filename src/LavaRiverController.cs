@@ -46,7 +46,7 @@ public class LavaRiverController : MonoBehaviour
         {
           Vector3 tempNewPos = new Vector3(-20f+startPosX*(i+1) + Random.Range(-startPosX/3.5f, startPosX/3.5f), plitPos.y, plitPos.z);
           GameObject temp = Instantiate(plitPrefab, tempNewPos, Quaternion.identity);
-          temp.transform.parent = this.transform;
+          temp.transform.parent = transform;
           temp.GetComponentsInChildren<Transform>()[1].localRotation = Quaternion.Euler(0, Random.Range(0,180), 0);
           plits[i] = temp.GetComponent<LavaRiverPlita>();
           plits[i].velocity = vel;
